@@ -1,0 +1,38 @@
+using UnityEngine;
+
+using Keycode = UnityEngine.KeyCode;
+using ContextDict = System.Collections.Generic.Dictionary<string, object>;
+
+namespace TELSALIA.Input
+{
+    /// <summary>
+    /// Tracks one keyboard key: starts on key down, ends on key up, and its value is whether the
+    /// key is held.
+    /// </summary>
+    public class InputStateKeyCode_G : InputState_G<Keycode>
+    {
+        public InputStateKeyCode_G(Keycode _keyCode)
+        {
+            Input = _keyCode;
+        }
+
+        /// <summary>
+        /// A key not held reads as false.
+        /// </summary>
+        protected override object DefaultValue { get { return false; } }
+        protected override bool CanStart(ContextDict _data)
+        {
+            return Input_G.HasKeyDown(Input);
+        }
+        protected override bool CanEnd(ContextDict _data)
+        {
+            return Input_G.HasKeyUp(Input);
+        }
+        protected override void UpdateValue()
+        {
+            Value = Input_G.HasKey(Input);
+        }
+
+    }
+
+}

@@ -1,0 +1,14 @@
+using TELSALIA.UI;
+
+namespace TELSALIA.Logo.Module
+{
+    /// <summary>
+    /// Canvas whose name is LOGO, the key used by the show and hide events.
+    /// </summary>
+    public class CanvasLogo_G : CanvasController_G
+    {
+        public const string LOGO = "LOGO";
+
+        public override string CanvasName => LOGO;
+    }
+}

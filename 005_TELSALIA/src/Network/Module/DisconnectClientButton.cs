@@ -1,0 +1,16 @@
+using TELSALIA.Network.API;
+using TELSALIA.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace TELSALIA.Network.Module
+{
+    public class DisconnectClientButton : AbstractInteractibleUI_G
+    {
+        public override void OnPointerClick(PointerEventData _eventData)
+        {
+            base.OnPointerClick(_eventData);
+            API_Network.CurrentClientConnection.DisconnectClient(false);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using TELSALIA.Network.API;
+using TELSALIA.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace TELSALIA.Network.Module
+{
+    public class HostButton_G : AbstractInteractibleUI_G
+    {
+        public override void OnPointerClick(PointerEventData _eventData)
+        {
+            base.OnPointerClick(_eventData);
+            if(API_Network.ServerDiscovery.IsServerDiscovered)
+            {
+                Debug.LogWarning("A server already exists");
+                return;
+            }
+            API_Network.Server.StartServer();
+            API_Network.CurrentClientConnection.ConnectClient();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TELSALIA.UI
+{
+    public class CanvasStandard_G : CanvasController_G
+    {
+        public override string CanvasName { get { return "STANDARD"; } }
+    }
+}
