@@ -13,7 +13,6 @@ public class AutoRotate : MonoBehaviour
     {
         while (true)
         {
-            Debug.LogError("Here");
             // Turns by m_speed times deltaTime degrees each frame, which at speed 1 is about one
             // degree per second.
             transform.rotation = Quaternion.AngleAxis(Time.deltaTime * m_speed, Vector3.up) * transform.rotation;

@@ -31,7 +31,7 @@ public class FlowGlobal : MonoBehaviour
     [SerializeField] private bool m_showWelcomeScreen;
     [SerializeField] private bool m_unloadScenes = true;
 
-    [SerializeField] private Project m_fastFlowProject = Project.NONE;
+    [SerializeField] private Project m_fastFlowProject = Project.EXIT;
 
     /// <summary>
     /// Kept across loop passes, so each reload of the main scene can be told again which projects
@@ -113,13 +113,13 @@ public class FlowGlobal : MonoBehaviour
                 yield return Services_G.Get<ILoading>().HideLoadingUI();
 
             // Wait for a load project event
-            Project projectToLoad = Project.NONE;
+            Project projectToLoad = Project.EXIT;
 
             // When a fast flow project is set, the wait for a player choice is skipped and that
             // project loads every pass.
-            if (m_fastFlowProject == Project.NONE)
+            if (m_fastFlowProject == Project.EXIT)
             {
-                // A LoadProject event carrying NONE ends the loop and exits the application.
+                // A LoadProject event carrying EXIT ends the loop and exits the application.
                 yield return WaitForEvent<LoadProject_Evt>(null, (data) => projectToLoad = data.Project);
             }
             else

@@ -7,6 +7,8 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "TerrainConfiguration", menuName = "Main/TerrainConfiguration")]
 public class TerrainConfiguration : ScriptableObject
 {
+    public enum TerrainShape { CIRCLE }
+
     [SerializeField, Range(2, 15)] public int m_generateDistance = 5;
     public TerrainShape m_terrainShape;
     public ColorStyle m_colorStyle;

@@ -104,6 +104,9 @@ namespace KMeans
                 yield return null;
             }
 
+            // A move already at its target ends inside StartCoroutine, before its handle is kept;
+            // one frame here lets the stop below clear that handle, or IsMoving stays true.
+            yield return null;
             MoveCoroutine.StopCoroutine();
         }
 

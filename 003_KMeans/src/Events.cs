@@ -1,5 +1,5 @@
 using TELSALIA.Events;
-using TELSALIA.Input.API;
+using TELSALIA.API;
 
 namespace KMeans
 {

@@ -64,7 +64,7 @@ namespace KMeans
 
         public List<Type> Dependencies { get; } = new List<Type>();
 
-        protected override Project Project => Project.KMEANS;
+        protected override Project Project => Project.K_MEANS;
 
         private List<Point> Points { get; } = new List<Point>();
 

@@ -27,8 +27,13 @@ namespace TELSALIA
         public void ReadFileFrom(Utils.FolderLocation _folderLocation, string _relativeFilePath)
         {
             string fileName = Utils.Utils_G.GetAbsolutePath(_folderLocation, _relativeFilePath);
-            // The returned enumerator is never iterated, so the file is not opened here.
-            IEnumerator _ = ReadFile(new FileInfo(fileName));
+            // Read to the end here, nested enumerators included.
+            Run(ReadFile(new FileInfo(fileName)));
+        }
+
+        private static void Run(IEnumerator _enumerator)
+        {
+            while (_enumerator.MoveNext()) if (_enumerator.Current is IEnumerator inner) Run(inner);
         }
 
         public IEnumerator ReadFile(FileInfo _fileInfo)
@@ -47,8 +52,7 @@ namespace TELSALIA
         {
             using MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(_content));
             using StreamReader streamReader = new StreamReader(stream);
-            // The enumerator is discarded without iteration, so no line gets processed.
-            ProcessFileReading(streamReader, SkipLineNumber);
+            Run(ProcessFileReading(streamReader, SkipLineNumber));
         }
 
         #endregion

@@ -125,10 +125,8 @@ namespace TELSALIA
         /// <returns></returns>
         public float ReadFloat()
         {
-            // Dots become commas before parsing with the current culture, so "1.5" parses as 1.5
-            // only where the comma is the decimal separator. Under a dot culture the comma is read
-            // as a group separator and "1.5" gives 15.
-            return float.Parse(ReadString().Replace('.', ','));
+            // French commas become dots, parsed the same whatever the current culture.
+            return float.Parse(ReadString().Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>

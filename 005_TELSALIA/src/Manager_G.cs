@@ -21,10 +21,12 @@ namespace TELSALIA
         protected virtual void Awake()
         {
             InputStateController.RegisterOnStart(XboxInput_G.XBOX_BUTTON_START, OnButtonStartDown);
+            InputStateController.StartListening();
         }
 
         private void OnDestroy()
         {
+            InputStateController.StopListening();
             InputStateController.UnregisterOnStart(XboxInput_G.XBOX_BUTTON_START, OnButtonStartDown);
         }
 
@@ -73,13 +75,13 @@ namespace TELSALIA
             }
         }
 
-        private void PositiveAnswer()
+        public void PositiveAnswer()
         {
             m_hasAnswer = true;
             m_isPositiveAnswer = true;
         }
 
-        private void NegativeAnswer()
+        public void NegativeAnswer()
         {
             m_hasAnswer = true;
             m_isPositiveAnswer = false;

@@ -24,6 +24,8 @@ namespace Knee
 
         private Coroutine selectButtonOverTimeCoroutine;
 
+        private CombinaisonsController_G InputStateController { get; } = new CombinaisonsController_G(nameof(ButtonManager_K));
+
         private void Awake()
         {
             Singleton_G<EventSystem_G<PointerClick_Evt>>.Instance.RegisterListener(PointerClick_Rcv);
@@ -34,10 +36,16 @@ namespace Knee
         private void Start()
         {
             EventSystem_G.FireEvent(new HoverInViewButton_Evt(Utils.Utils.GameManager.GetView(CurrentHoverIndex)));
+
+            InputStateController.RegisterOnStart(KeyCode.LeftArrow, ChangeHoverToLeft);
+            InputStateController.RegisterOnStart(KeyCode.RightArrow, ChangeHoverToRight);
+            InputStateController.RegisterOnStart(KeyCode.Return, SelectCurrentHover);
+            InputStateController.StartListening();
         }
 
         private void OnDestroy()
         {
+            InputStateController.StopListening();
             Singleton_G<EventSystem_G<PointerClick_Evt>>.Instance.UnregisterListener(PointerClick_Rcv);
             Singleton_G<EventSystem_G<PointerEnter_Evt>>.Instance.UnregisterListener(PointerEnter_Rcv);
             Singleton_G<EventSystem_G<PointerExit_Evt>>.Instance.UnregisterListener(PointerExit_Rcv);

@@ -55,15 +55,13 @@ namespace Knee
 
         public override void OnPointerExit(PointerEventData _eventData)
         {
-            // Calls the base enter handler, not the exit one.
-            base.OnPointerEnter(_eventData);
+            base.OnPointerExit(_eventData);
             EventSystem_G.FireEvent(new PointerExit_Evt(this));
         }
 
         public override void OnPointerClick(PointerEventData _eventData)
         {
-            // Calls the base enter handler before the click is filtered.
-            base.OnPointerEnter(_eventData);
+            base.OnPointerClick(_eventData);
 
             // Only a pointerId of -1 is forwarded; Unity UI uses -1 for the left mouse button, so
             // other buttons and touches are ignored.

@@ -156,8 +156,8 @@ namespace Portal
                 return;
             }
 
-            // Overwrites any running coroutine handle without stopping it, so a second enter can
-            // leave an earlier loop running.
+            // Stops any earlier loop first, so a second enter never leaves one running.
+            StopPlayerInTeleportCoroutine();
             PlayerInTeleportCoroutine = StartCoroutine(PlayerInTeleportAsync());
         }
         private void PlayerExitTeleport_Rcv(PlayerExitTeleport_Evt _data)
@@ -231,6 +231,12 @@ namespace Portal
 
         private void OnTriggerEnter_Rcv(OnTriggerEnter_Evt _data)
         {
+            // Only entries into this face's own area count.
+            if (_data.AbstractInteractibleCollider != m_areaCollider)
+            {
+                return;
+            }
+
             PlayerController player = TELSALIA.Service.Services_G.Get<IPlayerController>().Instance;
             Vector3 toPlayer = transform.position - player.transform.position;
 

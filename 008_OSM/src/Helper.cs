@@ -140,15 +140,15 @@ namespace OSM {
 				HashSet<WayID> waysToSplit = new HashSet<WayID>();
 				List<WayData> allWaysData = new List<WayData>(waysData.Values);
 				// allWaysData is a snapshot, so halves added by SplitWays are not themselves
-				// revisited here. Only the first end is handled when both ends land inside other
-				// ways.
+				// revisited here.
 				for (int i = 0; i < allWaysData.Count; ++i) {
 					WayData wayData = allWaysData[i];
 
 					if (innerNodes.TryGetValue(wayData.m_nodeIDs[0], out List<WayID> linkedWays)) {
 						var waysThatHaveBeenSplit = SplitWays(linkedWays, wayData.m_nodeIDs[0], innerNodes, waysData);
 						waysToSplit.UnionWith(waysThatHaveBeenSplit);
-					} else if (innerNodes.TryGetValue(wayData.m_nodeIDs[wayData.m_nodeIDs.Count - 1], out linkedWays)) {
+					}
+					if (innerNodes.TryGetValue(wayData.m_nodeIDs[wayData.m_nodeIDs.Count - 1], out linkedWays)) {
 						HashSet<WayID> waysThatHaveBeenSplit = SplitWays(linkedWays, wayData.m_nodeIDs[wayData.m_nodeIDs.Count - 1], innerNodes, waysData);
 						waysToSplit.UnionWith(waysThatHaveBeenSplit);
 					}

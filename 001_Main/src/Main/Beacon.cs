@@ -29,7 +29,7 @@ namespace Main
         {
             // In the browser build a marker with no project is disabled before registering any
             // listener, so it never reacts.
-            if(m_beaconScriptableObject.m_project == Project.PROJECT_NONE && Application.platform == RuntimePlatform.WebGLPlayer)
+            if(m_beaconScriptableObject.m_project == Project.EXIT && Application.platform == RuntimePlatform.WebGLPlayer)
             {
                 this.gameObject.SetActive(false);
                 return;

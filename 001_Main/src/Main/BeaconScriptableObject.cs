@@ -7,9 +7,9 @@ namespace Main
     public class BeaconScriptableObject : ScriptableObject
     {
         /// <summary>
-        /// Starts unset, distinct from PROJECT_NONE, which hides the marker in the browser build.
+        /// Starts unset, distinct from EXIT (no project), which hides the marker in the browser build.
         /// </summary>
-        public Project m_project = Project.PROJECT_UNSET;
+        public Project m_project = Project.INVALID;
         public string m_description;
         /// <summary>
         /// Not read by the marker, which only shows m_description.

@@ -33,8 +33,8 @@ namespace Main
             XCameraRotation = m_playerController.m_playerParams.m_verticalInitialCameraRotation;
             YCameraRotation = GetCameraRotation().eulerAngles.y;
             CurrentDistance = m_playerController.m_playerParams.m_maxCameraDistance;
-            InputStateController.RegisterOnProcess(MouseInput_G.MOUSE_DELTA, OnMouseDelta);
-            InputStateController.RegisterOnProcess(MouseInput_G.MOUSE_SCROLLWHEEL, OnMouseWheel);
+            InputStateController.RegisterOnProcess(MouseInput_G.MOUSE_DELTA_POSITION, OnMouseDelta);
+            InputStateController.RegisterOnProcess(MouseInput_G.MOUSE_WHEEL, OnMouseWheel);
         }
 
         private void OnMouseDelta(CombinationData_G _combinationData)

@@ -46,16 +46,25 @@ namespace Main
 
             // Each key adds its axis on press and removes it on release, so opposite keys held
             // together cancel to zero.
-            InputStateController.RegisterOnStart(KeyCode.Q, (_data) => Directions += Vector2.left);
-            InputStateController.RegisterOnStart(KeyCode.D, (_data) => Directions += Vector2.right);
-            InputStateController.RegisterOnStart(KeyCode.Z, (_data) => Directions += Vector2.up);
-            InputStateController.RegisterOnStart(KeyCode.S, (_data) => Directions += Vector2.down);
+            InputStateController.RegisterOnStart(KeyCode.Q, OnLeftStart);
+            InputStateController.RegisterOnStart(KeyCode.D, OnRightStart);
+            InputStateController.RegisterOnStart(KeyCode.Z, OnUpStart);
+            InputStateController.RegisterOnStart(KeyCode.S, OnDownStart);
 
-            InputStateController.RegisterOnEnd(KeyCode.Q, (_data) => Directions -= Vector2.left);
-            InputStateController.RegisterOnEnd(KeyCode.D, (_data) => Directions -= Vector2.right);
-            InputStateController.RegisterOnEnd(KeyCode.Z, (_data) => Directions -= Vector2.up);
-            InputStateController.RegisterOnEnd(KeyCode.S, (_data) => Directions -= Vector2.down);
+            InputStateController.RegisterOnEnd(KeyCode.Q, OnLeftEnd);
+            InputStateController.RegisterOnEnd(KeyCode.D, OnRightEnd);
+            InputStateController.RegisterOnEnd(KeyCode.Z, OnUpEnd);
+            InputStateController.RegisterOnEnd(KeyCode.S, OnDownEnd);
         }
+
+        private void OnLeftStart(CombinationData_G _data) => Directions += Vector2.left;
+        private void OnRightStart(CombinationData_G _data) => Directions += Vector2.right;
+        private void OnUpStart(CombinationData_G _data) => Directions += Vector2.up;
+        private void OnDownStart(CombinationData_G _data) => Directions += Vector2.down;
+        private void OnLeftEnd(CombinationData_G _data) => Directions -= Vector2.left;
+        private void OnRightEnd(CombinationData_G _data) => Directions -= Vector2.right;
+        private void OnUpEnd(CombinationData_G _data) => Directions -= Vector2.up;
+        private void OnDownEnd(CombinationData_G _data) => Directions -= Vector2.down;
 
         private void OnSpaceDown(CombinationData_G _obj)
         {
@@ -64,16 +73,15 @@ namespace Main
 
         private void OnDestroy()
         {
-            // These lambdas are new instances, not the ones registered in Start.
-            InputStateController.UnregisterOnStart(KeyCode.Q, (_data) => Directions += Vector2.left);
-            InputStateController.UnregisterOnStart(KeyCode.D, (_data) => Directions += Vector2.right);
-            InputStateController.UnregisterOnStart(KeyCode.Z, (_data) => Directions += Vector2.up);
-            InputStateController.UnregisterOnStart(KeyCode.S, (_data) => Directions += Vector2.down);
+            InputStateController.UnregisterOnStart(KeyCode.Q, OnLeftStart);
+            InputStateController.UnregisterOnStart(KeyCode.D, OnRightStart);
+            InputStateController.UnregisterOnStart(KeyCode.Z, OnUpStart);
+            InputStateController.UnregisterOnStart(KeyCode.S, OnDownStart);
 
-            InputStateController.UnregisterOnEnd(KeyCode.Q, (_data) => Directions -= Vector2.left);
-            InputStateController.UnregisterOnEnd(KeyCode.D, (_data) => Directions -= Vector2.right);
-            InputStateController.UnregisterOnEnd(KeyCode.Z, (_data) => Directions -= Vector2.up);
-            InputStateController.UnregisterOnEnd(KeyCode.S, (_data) => Directions -= Vector2.down);
+            InputStateController.UnregisterOnEnd(KeyCode.Q, OnLeftEnd);
+            InputStateController.UnregisterOnEnd(KeyCode.D, OnRightEnd);
+            InputStateController.UnregisterOnEnd(KeyCode.Z, OnUpEnd);
+            InputStateController.UnregisterOnEnd(KeyCode.S, OnDownEnd);
 
             Services_G.Remove<IPlayerController>(this);
         }

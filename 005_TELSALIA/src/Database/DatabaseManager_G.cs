@@ -21,6 +21,11 @@ namespace TELSALIA.Database
         /// </summary>
         List<System.Type> IService_G.Dependencies { get; }
 
+        public DatabaseManager_G()
+        {
+            AddDatabase(new XboxInputDatabase_G(), true);
+        }
+
         public void Dispose()
         {
             RemoveDatabase<XboxInputDatabase_G>();
@@ -30,8 +35,7 @@ namespace TELSALIA.Database
         {
             base.ClearDatabases();
 
-            // XboxInputs is never added in the shown code, so GetDatabase is assumed to find it
-            // after LoadDatabases.
+            // XboxInputs exists from construction, like the string database.
             XboxInputs.ClearDatas();
         }
 

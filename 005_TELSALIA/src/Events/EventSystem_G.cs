@@ -88,6 +88,11 @@ namespace TELSALIA.Events
         public OnTriggerExit_Evt(AbstractInteractibleCollider_G _abstractInteractibleCollider, Collider _collider) : base(_abstractInteractibleCollider, _collider) { }
     }
 
+    // Logo Event
+
+    public class ShowLogos_Evt : EventInfo_G { }
+    public class ShowLogosEnded_Evt : EventInfo_G { }
+
     // Slider Event
 
     public class OnSliderValueChanged_Evt : EventInfo_G

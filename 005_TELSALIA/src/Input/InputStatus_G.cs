@@ -2,6 +2,7 @@ namespace TELSALIA.Input
 {
   /// <summary>
   /// Action Status
+  /// Phases of an input, from START through PROCESS to END.
   /// </summary>
   public enum InputStatus_G
   {

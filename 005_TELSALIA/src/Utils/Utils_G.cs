@@ -557,7 +557,7 @@ namespace TELSALIA.Utils
         /// <param name="_animationClip">Animation clip to wait</param>
         /// <param name="_beforeWaiting">Action before waiting</param>
         /// <returns>Wait for an animation end</returns>
-        public static IEnumerator WaitForAnimationEnd(Animator _animator, AnimationClip _animationClip, Action _beforeWaiting = null)
+        public static IEnumerator WaitForAnimationEnd(this Animator _animator, AnimationClip _animationClip, Action _beforeWaiting = null)
         {
             bool match = false;
 

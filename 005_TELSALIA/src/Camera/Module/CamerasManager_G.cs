@@ -124,13 +124,12 @@ namespace TELSALIA.Camera.Module
         }
 
         /// <summary>
-        /// Clears CurrentCameraID even when the hidden camera was not the current one, so calls
-        /// that rely on the default ID then need an explicit ID.
+        /// Clears CurrentCameraID only when the hidden camera is the current one.
         /// </summary>
         public void HideCamera(string _ID)
         {
             CameraMap[_ID].HideCamera();
-            CurrentCameraID = string.Empty;
+            if (_ID == CurrentCameraID) CurrentCameraID = string.Empty;
         }
 
         ICamera_G ICamerasService_G.GetCamera(string _ID)

@@ -12,10 +12,7 @@ namespace TELSALIA.Context.Module
     /// </summary>
     public class ContextManager_G : MonoBehaviour, IContexts_G, IService_G
     {
-        /// <summary>
-        /// Never assigned in the shown code.
-        /// </summary>
-        private Tree_G<string, Context_G> Contexts { get; }
+        private Tree_G<string, Context_G> Contexts { get; } = new Tree_G<string, Context_G>();
         List<Type> IService_G.Dependencies { get; }
 
         private void Awake()

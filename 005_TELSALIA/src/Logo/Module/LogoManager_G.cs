@@ -21,11 +21,24 @@ namespace TELSALIA.Logo.Module
         private void Awake()
         {
             API_Logo.Logo = this;
+            EventSystem_G<ShowLogos_Evt>.Instance.RegisterListener(ShowLogos_Rcv);
         }
 
         private void OnDestroy()
         {
             API_Logo.Logo = null;
+            EventSystem_G<ShowLogos_Evt>.Instance.UnregisterListener(ShowLogos_Rcv);
+        }
+
+        /// <summary>
+        /// Plays the logo sequence on request, then tells that it has ended.
+        /// </summary>
+        private void ShowLogos_Rcv() => StartCoroutine(ShowLogosAsync());
+
+        private IEnumerator ShowLogosAsync()
+        {
+            yield return ((ILogo_G)this).ShowHideLogoAsync();
+            EventSystem_G.FireEvent(new ShowLogosEnded_Evt());
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace TELSALIA.Pool.Module
     {
         // FIELDS
         //================================
-        Dictionary<string, GameObjectPool_G> Pools { get; }
+        Dictionary<string, GameObjectPool_G> Pools { get; } = new();
         List<Type> IService_G.Dependencies { get; }
         //----------------
 
