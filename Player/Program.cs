@@ -55,7 +55,7 @@ public static class Game
         {
             SceneManager.RegisterScene(scene.Key, scene.Value);
         }
-        Engine.BuildScene("Scene_bootstrap", BuildBootstrap);
+        if (Array.IndexOf(_args, TelsaliaScenes.ARGUMENT) >= 0) TelsaliaScenes.Start(); else Engine.BuildScene("Scene_bootstrap", BuildBootstrap);
     }
 
     /// <summary>
@@ -161,6 +161,8 @@ public static class Game
         var canvas = new GameObject("CANVAS_LOADING");
         canvas.AddComponent<Canvas>();
         var loading = canvas.AddComponent<CanvasLoading_G>();
+        Engine.Set(loading, "m_debug", true);
+        Engine.Set(loading, "actionAtBeginning", CanvasActionAtBeginning.HIDE);
         Engine.Set(loading, "m_loadingText", Text(canvas, "LoadingText"));
         Engine.Set(loading, "m_dotsText", Text(canvas, "DotsText"));
         Engine.Set(loading, "m_dotNumber", 3);
@@ -176,7 +178,9 @@ public static class Game
     {
         var canvas = new GameObject("CANVAS_LOGOS");
         canvas.AddComponent<Canvas>();
-        canvas.AddComponent<CanvasLogo_G>();
+        var logo = canvas.AddComponent<CanvasLogo_G>();
+        Engine.Set(logo, "m_debug", true);
+        Engine.Set(logo, "actionAtBeginning", CanvasActionAtBeginning.HIDE);
         Text(canvas, "Logo").text = "TELSALIA";
 
         var show = new AnimationClip("LogoShow", 2f);

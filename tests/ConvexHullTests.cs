@@ -143,6 +143,19 @@ public class ConvexHullTests
     }
 
     [Fact]
+    public void FromTheHubBeacon_TheHullIsBuiltAndEscapeGoesBack()
+    {
+        TestWorld.Start();
+        string output = TestWorld.Lines("wait 12", "key Z down", "wait 1.2", "key Z up", "wait 0.5", "key E down", "wait 0.1", "key E up", "wait 10", "dump");
+        Assert.Contains("ConvexHull > Hull done", output);
+        Assert.Contains("Cloud/Points (0, 0, 0) mesh: ", output);
+
+        output = TestWorld.Lines("key Escape down", "wait 0.1", "key Escape up", "wait 8", "dump");
+        Assert.Contains("[scene Scene_main]", output);
+        Assert.DoesNotContain("[scene Scene_convexHull]", output);
+    }
+
+    [Fact]
     public void CameraKeys_MoveAndTurnTheCamera()
     {
         Scene();

@@ -80,6 +80,12 @@ public class KMeansTests
         Assert.StartsWith("No data has been affected", text);
         AssertCentroidsAtTheirGroupsMean();
 
+        // A point moved by hand onto another centroid: the next move ends, even for centroids already in place.
+        Points[0].transform.position = Barycenters.First(_b => _b != Points[0].CurrentBarycenter).transform.position;
+        Assert.StartsWith("Centroids moved.", Next());
+        Assert.StartsWith("At least one data has been affected", Next());
+        Assert.StartsWith("Centroids moved.", Next());
+
         var positions = Voronoi.GetVectorArray("_PositionArray");
         var colors = Voronoi.GetVectorArray("_ColorArray");
         Assert.Equal(4, Voronoi.GetInt("_CentroidCount"));

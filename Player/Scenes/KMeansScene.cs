@@ -57,6 +57,7 @@ public static class KMeansScene
         Engine.Set(listener, "m_commandText", Text(canvas, "CommandText"));
         var explanation = new GameObject("Explanation");
         explanation.transform.SetParent(canvas.transform, false);
+        explanation.AddComponent<TextMeshProUGUI>().text = "Space: next step | Up/Down arrows: mode | R: restart | F: freeze or free the data | drag a data with the mouse | X: skip | Tab: inputs | Escape: back";
         var animator = explanation.AddComponent<Animator>();
         var controller = new AnimatorController();
         for (int i = 0; i < 4; i++) { int state = i; controller.State($"Explanation_{i}", a => a.GetInteger("State") == state, 0.5f); }

@@ -184,7 +184,20 @@ public static class MainScene
         piece.m_isEdge = _isEdge;
         piece.m_meshRenderers.Add(renderer);
         Engine.Set(tile.AddComponent<HexagonListener>(), "m_meshRenderer", renderer);
+        tile.AddComponent<TileView>();
         return piece;
+    }
+
+    /// <summary>Stand-in for the screen: the colour and style a tile's own material shows, in the dump.</summary>
+    private sealed class TileView : MonoBehaviour, IDumpable
+    {
+        public string DumpText()
+        {
+            Material material = GetComponent<MeshRenderer>().sharedMaterial;
+            string colour = material.HasProperty("_Main_color") ? $"colour {material.GetColor("_Main_color")} " : "";
+            string style = material.HasProperty("_COLOR_STYLE") ? $"style {(ColorStyle)material.GetInt("_COLOR_STYLE")}" : "";
+            return colour + style == "" ? null : (colour + style).Trim();
+        }
     }
 
     /// <summary>One arm: a hand and five fingers, each a two-bone chain with its own target.</summary>

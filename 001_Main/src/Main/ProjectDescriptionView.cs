@@ -27,7 +27,7 @@ namespace Main
 
         private void ShowProjectDescription_Rcv(ShowProjectDescription_Evt _data)
         {
-            m_text.text = $"{Utils.GetDisplayName(_data.Project)} ({_data.Year})\n{_data.Description}";
+            m_text.text = _data.Project == TELSALIA.Project.EXIT ? _data.Description : $"{Utils.GetDisplayName(_data.Project)} ({_data.Year}): {_data.Description}";
             m_text.gameObject.SetActive(true);
         }
 

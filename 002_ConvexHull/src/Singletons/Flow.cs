@@ -118,7 +118,7 @@ namespace ConvexHull.Singletons {
 
 			foreach (Point t_point in Points)
 				t_point.SetStatus(Faces.Exists(_f => _f.HasPoint(t_point)) ? PointStatus.DEFINE_HULL : PointStatus.INSIDE_HULL);
-			Debug.Log($"ConvexHull > Hull done: {Points.Count(_p => _p.Status == PointStatus.DEFINE_HULL)} vertices, {Faces.Count} faces");
+			Debug.Log($"ConvexHull > Hull done: {Points.Count(_p => _p.Status == PointStatus.DEFINE_HULL)} DEFINE_HULL, {Points.Count(_p => _p.Status == PointStatus.INSIDE_HULL)} INSIDE_HULL, {Faces.Count} faces");
 			// One more step lets the mesh draw the final colours before it is left clean.
 			yield return Step();
 			t_mesh.RefreshMesh(false);

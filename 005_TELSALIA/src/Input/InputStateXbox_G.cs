@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace TELSALIA.Input
 {
   /// <summary>
-  /// Only axes ever start or end; for buttons CanStart is always false, so they stay NONE and keep
-  /// the default value.
+  /// Axes start when they leave zero and end back at zero; buttons start when pressed and end
+  /// when released, keeping the default value.
   /// </summary>
   public class InputStateXbox_G : InputState_G<XboxInput_G>
   {
@@ -24,12 +24,12 @@ namespace TELSALIA.Input
 
     protected override bool CanStart(Dictionary<string, object> _data)
     {
-      return Input.IsAxis() && Input_G.GetAxis(Input) != 0;
+      return Input.IsAxis() ? Input_G.GetAxis(Input) != 0 : Input_G.HasButtonDown(Input);
     }
 
     protected override bool CanEnd(Dictionary<string, object> _data)
     {
-      return Input.IsAxis() && Input_G.GetAxis(Input) == 0;
+      return Input.IsAxis() ? Input_G.GetAxis(Input) == 0 : Input_G.HasButtonUp(Input);
     }
 
     protected override void UpdateValue()

@@ -19,7 +19,7 @@ namespace TELSALIA.Input
     }
 
     /// <summary>
-    /// Buttons are read as on or off; InputStateXbox_G never starts for them.
+    /// Buttons are read as on or off.
     /// </summary>
     public static bool IsButton(this XboxInput_G _xboxInput)
     {

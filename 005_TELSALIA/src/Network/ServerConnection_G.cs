@@ -72,8 +72,9 @@ namespace TELSALIA.Network
                 DisconnectClient(id, false);
             }
             TcpConnections.Clear();
-            Server.Stop();
+            TcpListener server = Server;
             Server = null;
+            server.Stop();
             EventSystem_G.FireEvent<ServerStopped_Evt>();
             Debug_G.PrintSuccess($"[SERVER] Server stopped");
         }
@@ -120,7 +121,7 @@ namespace TELSALIA.Network
         }
         void OnClientConnected(IAsyncResult _res)
         {
-            if(!_res.IsCompleted)
+            if(!_res.IsCompleted || _res.AsyncState != Server)
             {
                 return;
             }
@@ -214,8 +215,8 @@ namespace TELSALIA.Network
             var tcp = TcpConnections[_ID];
             if(!_networkCall && tcp.IsConnected)
             {
-                try{SendMessageToClient("SERVER_ID", _ID, "DISCONNECT_CLIENT");}
-                catch (Exception){Debug.LogWarning($"Failed to send message DISCONNECT_CLIENT to client {_ID}");}
+                try{SendMessageToClient("SERVER_ID", _ID, "SUBJECT_SERVER_DISCONNECTED");}
+                catch (Exception){Debug.LogWarning($"Failed to send message SUBJECT_SERVER_DISCONNECTED to client {_ID}");}
             }
             tcp.OnMessageReceived -= OnMessageReceived;
             tcp.Disconnect();

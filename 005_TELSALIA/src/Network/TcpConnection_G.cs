@@ -61,15 +61,15 @@ namespace TELSALIA.Network
         #region Communication
         void StartListening()
         {
-            NetworkStream.BeginRead(Buffer, 0, Buffer.Length, OnMessageRead, NetworkStream);
             IsListening = true;
+            NetworkStream.BeginRead(Buffer, 0, Buffer.Length, OnMessageRead, NetworkStream);
         }
         public void Disconnect()
         {
             if(IsListening)
             {
-                NetworkStream.Close();
                 IsListening = false;
+                NetworkStream.Close();
             }
             NetworkStream = null;
             TcpClient.Close();
@@ -97,13 +97,14 @@ namespace TELSALIA.Network
 
             int readLength = NetworkStream.EndRead(_result);
             IsListening = false;
+            if(readLength == 0) return; // The peer has closed the connection
 
             string serializedObject = System.Text.Encoding.ASCII.GetString(Buffer, 0, readLength);
             var networkData = Serialization_G.DeserializeObject<NetworkData>(serializedObject);
             Debug.Log($"On message received: {networkData.Subject}");
             OnMessageReceived?.Invoke(this, networkData);
 
-            StartListening();
+            if(IsConnected) StartListening();
         }
         public void SendMessage(NetworkData _networkData)
         {

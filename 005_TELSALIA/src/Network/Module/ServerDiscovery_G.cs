@@ -20,7 +20,7 @@ namespace TELSALIA.Network.Module
         private float m_waitingForDiscover = 1f;
 
         /// <summary>
-        /// Started in Awake and aborted in OnDestroy, so its lifetime matches this component.
+        /// Started in Awake and released in OnDestroy, which ends its loop, so its lifetime matches this component.
         /// </summary>
         private Thread DiscoveryThread { get; set; }
 
@@ -35,13 +35,12 @@ namespace TELSALIA.Network.Module
         {
             API_Network.ServerDiscovery = this;
 
-            DiscoveryThread = new Thread(DiscoverAsync);
+            DiscoveryThread = new Thread(DiscoverAsync) { IsBackground = true };
             DiscoveryThread.Start();
         }
 
         private void OnDestroy()
         {
-            DiscoveryThread.Abort();
             DiscoveryThread = null;
 
             API_Network.ServerDiscovery = null;
@@ -59,12 +58,12 @@ namespace TELSALIA.Network.Module
         }
 
         /// <summary>
-        /// Loops until the thread is aborted; the wait is m_waitingForDiscover seconds, e.g. 1
+        /// Loops until OnDestroy releases the thread; the wait is m_waitingForDiscover seconds, e.g. 1
         /// gives a 1000 ms sleep.
         /// </summary>
         private void DiscoverAsync()
         {
-            while(true)
+            while(DiscoveryThread is not null)
             {
                 m_currentDiscovering = Utils_G.PingHost(m_ipAddress, m_port);
                 Thread.Sleep((int)(m_waitingForDiscover * 1000));
