@@ -34,8 +34,8 @@ public class NetworkTests
 
         protected override void OnMessageReceived(TcpConnection_G _sender, NetworkData _networkData)
         {
-            base.OnMessageReceived(_sender, _networkData);
             Received.Enqueue(_networkData.Subject == "SUBJECT_MESSAGE" ? _networkData.GetData<string>("DATA_MESSAGE") : _networkData.Subject);
+            base.OnMessageReceived(_sender, _networkData);
         }
     }
 
@@ -182,6 +182,7 @@ public class NetworkTests
             Engine.Reset();
             _test(() => { lock (output) return text.ToString(); });
         }
+        catch (Exception) { lock (output) File.WriteAllText("/tmp/net-run/fail-" + DateTime.Now.Ticks + ".txt", text.ToString()); throw; }
         finally
         {
             Engine.Reset();

@@ -121,7 +121,13 @@ namespace TELSALIA.Network
         }
         void OnClientConnected(IAsyncResult _res)
         {
-            if(!_res.IsCompleted || _res.AsyncState != Server)
+            // The server may stop while a client is accepted.
+            try{AcceptClient(_res);}
+            catch(Exception) when(_res.AsyncState != Server){}
+        }
+        void AcceptClient(IAsyncResult _res)
+        {
+            if(!_res.IsCompleted)
             {
                 return;
             }
