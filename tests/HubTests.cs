@@ -166,6 +166,7 @@ public class HubTests
         Assert.Equal(4f / 7f, colour.g, 3);
         Assert.Equal(3f / 7f, colour.b, 3);
         Assert.All(Tiles, _t => Assert.Equal((int)ColorStyle.ALL, _t.m_meshRenderers[0].sharedMaterial.GetInt("_COLOR_STYLE")));
+        Assert.Equal(ColorStyle.ALL, Engine.Get<TerrainConfiguration>(Object.FindObjectOfType<HexagonColorPicker>(), "m_terrainConfiguration").m_colorStyle);
     }
 
     [Fact]

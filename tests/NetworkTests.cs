@@ -17,13 +17,11 @@ using Xunit;
 
 /// <summary>
 /// TELSALIA's network on loopback: server and clients, the discovery flag and the connection screen.
-/// Real sockets, so waits are bounded in real time; each test has its own port, away from the
-/// Player's (54010), and everything is destroyed at its end.
+/// Real sockets, so waits are bounded in real time; each test takes a port the system gives as free
+/// (so not a running Player's, nor another test run's), and everything is destroyed at its end.
 /// </summary>
 public class NetworkTests
 {
-    private const int PORT_SERVER = 54110, PORT_DISCOVERY = 54111, PORT_HOST = 54112, PORT_JOIN = 54113;
-
     /// <summary>
     /// A client that keeps what it receives: a message's text, or else the subject.
     /// </summary>
@@ -47,7 +45,7 @@ public class NetworkTests
         Engine.BuildScene("Network", () =>
         {
             var network = new GameObject("Network");
-            Engine.Set(network.AddComponent<ServerDiscovery_G>(), "m_port", PORT_SERVER);
+            Engine.Set(network.AddComponent<ServerDiscovery_G>(), "m_port", FreePort());
             server = network.AddComponent<ServerConnection_G>();
             a = network.AddComponent<Client>();
             b = network.AddComponent<Client>();
@@ -88,7 +86,7 @@ public class NetworkTests
         {
             var network = new GameObject("Network");
             discovery = network.AddComponent<ServerDiscovery_G>();
-            Engine.Set(discovery, "m_port", PORT_DISCOVERY);
+            Engine.Set(discovery, "m_port", FreePort());
             Engine.Set(discovery, "m_waitingForDiscover", 0.1f);
             server = network.AddComponent<ServerConnection_G>();
         });
@@ -113,7 +111,7 @@ public class NetworkTests
     [Fact]
     public void ConnectionScreenHostsThenLeavesForTheApplication() => WithOutput(printed =>
     {
-        TelsaliaScenes.Start(PORT_HOST);
+        TelsaliaScenes.Start(FreePort());
         Engine.Run(4);
         Assert.True(SceneManager.GetSceneByName(TelsaliaScenes.CONNECTION).isLoaded);
 
@@ -129,13 +127,13 @@ public class NetworkTests
     public void ConnectionScreenRefusesToHostBesideAServerAndJoinsIt()
     {
         // Another player's server on this machine.
-        var other = new TcpListener(IPAddress.Loopback, PORT_JOIN);
+        var other = new TcpListener(IPAddress.Loopback, 0);
         other.Start();
         try
         {
             WithOutput(printed =>
             {
-                TelsaliaScenes.Start(PORT_JOIN);
+                TelsaliaScenes.Start(((IPEndPoint)other.LocalEndpoint).Port);
                 Engine.Run(4);
                 Until(() => Engine.FindActive("Join").GetComponent<Animator>().GetBool("Enable"), "the server discovered");
 
@@ -150,6 +148,15 @@ public class NetworkTests
         {
             other.Stop();
         }
+    }
+
+    private static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     private static string ConnectedText() => Engine.FindActive("ConnectedText")?.GetComponent<TextMeshProUGUI>().text;
@@ -182,7 +189,6 @@ public class NetworkTests
             Engine.Reset();
             _test(() => { lock (output) return text.ToString(); });
         }
-        catch (Exception) { lock (output) File.WriteAllText("/tmp/net-run/fail-" + DateTime.Now.Ticks + ".txt", text.ToString()); throw; }
         finally
         {
             Engine.Reset();

@@ -472,7 +472,7 @@ namespace UnityEngine
                 s_mouseOver = over;
                 if (over != null) Engine.Send(over.gameObject, "OnMouseEnter");
             }
-            else if (over != null) Engine.Send(over.gameObject, "OnMouseOver");
+            if (over != null) Engine.Send(over.gameObject, "OnMouseOver");
             if (Input.GetMouseButtonDown(0) && over != null)
             {
                 s_mouseDown = over;

@@ -1,5 +1,7 @@
+using TELSALIA.Events;
 using TELSALIA.Grid.Hex;
 using TELSALIA.Service;
+using TELSALIA.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,13 +27,17 @@ namespace Main
         private void Start()
         {
             Services_G.Add<IHexagonTerrain>(this);
+            Singleton_G<EventSystem_G<ChangeColorStyle_Evt>>.Instance.RegisterListener(ChangeColorStyle_Rcv);
         }
 
 
         private void OnDestroy()
         {
+            Singleton_G<EventSystem_G<ChangeColorStyle_Evt>>.Instance.UnregisterListener(ChangeColorStyle_Rcv);
             Services_G.Remove<IHexagonTerrain>(this);
         }
+
+        private void ChangeColorStyle_Rcv(ChangeColorStyle_Evt _data) => ((IHexagonTerrain)this).ChangeColorStyle(_data.ColorStyle);
 
 
         void IHexagonTerrain.ChangeColorStyle(ColorStyle _colorStyle)

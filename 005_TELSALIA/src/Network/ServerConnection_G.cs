@@ -73,7 +73,7 @@ namespace TELSALIA.Network
             }
             TcpConnections.Clear();
             TcpListener server = Server;
-            Server = null;
+            Server = null; // Before Stop, so the accept callback sees the server gone
             server.Stop();
             EventSystem_G.FireEvent<ServerStopped_Evt>();
             Debug_G.PrintSuccess($"[SERVER] Server stopped");

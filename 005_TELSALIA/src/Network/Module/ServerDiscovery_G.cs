@@ -20,7 +20,7 @@ namespace TELSALIA.Network.Module
         private float m_waitingForDiscover = 1f;
 
         /// <summary>
-        /// Started in Awake and released in OnDestroy, which ends its loop, so its lifetime matches this component.
+        /// Started in Awake and released in OnDestroy, which ends its loop: its lifetime matches this component.
         /// </summary>
         private Thread DiscoveryThread { get; set; }
 
