@@ -10,7 +10,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public bool isLooping { get; set; }
         public AnimationClip() { }
         /// <summary>Stand-in only.</summary>
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
@@ -61,20 +60,13 @@ namespace UnityEngine
         internal string m_name;
         public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
-        public float speed => 1f;
-        public bool loop => false;
-        public int shortNameHash => Animator.StringToHash(m_name ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + m_name);
         public bool IsName(string name) => name == m_name || name == "Base Layer." + m_name;
     }
 
     public struct AnimatorClipInfo
     {
         public AnimationClip clip { get; internal set; }
-        public float weight => 1f;
     }
-
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
     /// <summary>Keeps its parameters; its controller's states are entered and left after each frame's Update.</summary>
     public class Animator : Behaviour, IDumpable
@@ -88,8 +80,6 @@ namespace UnityEngine
         Dictionary<StateMachineBehaviour, StateMachineBehaviour> m_behaviours = new Dictionary<StateMachineBehaviour, StateMachineBehaviour>();
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public bool keepAnimatorStateOnDisable { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get => m_controller;
@@ -114,18 +104,8 @@ namespace UnityEngine
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
         public bool GetBool(int id) => Get<bool>(id);
         public void SetInteger(string name, int value) => m_params[Key(name)] = value;
-        public void SetInteger(int id, int value) => m_params[id] = value;
         public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public int GetInteger(int id) => Get<int>(id);
-        public void SetFloat(string name, float value) => m_params[Key(name)] = value;
-        public void SetFloat(int id, float value) => m_params[id] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-        public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
         public void SetTrigger(string name) => m_triggers.Add(Key(name));
-        public void SetTrigger(int id) => m_triggers.Add(id);
-        public void ResetTrigger(string name) => m_triggers.Remove(StringToHash(name));
-        public void ResetTrigger(int id) => m_triggers.Remove(id);
         /// <summary>Stand-in only, for controller conditions: is the trigger set (it is used up when a state is entered).</summary>
         public bool GetTrigger(string name) => m_triggers.Contains(StringToHash(name));
         #endregion
@@ -142,13 +122,6 @@ namespace UnityEngine
         }
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
             => Current?.clip != null ? new[] { new AnimatorClipInfo { clip = Current.clip } } : new AnimatorClipInfo[0];
-        public bool IsInTransition(int layerIndex) => false;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
-        {
-            int index = States?.FindIndex(s => s.name == stateName) ?? -1;
-            if (index >= 0) Enter(index);
-        }
-        public void Rebind() { m_state = -1; }
 
         StateMachineBehaviour Own(StateMachineBehaviour shared)
         {
@@ -221,11 +194,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Animations.Rigging
 {
-    public interface IRigConstraint { float weight { get; set; } }
-
-    public class Rig : MonoBehaviour { public float weight { get; set; } = 1f; }
-    public class RigBuilder : MonoBehaviour { }
-
     [Serializable]
     public struct TwoBoneIKConstraintData
     {
@@ -233,28 +201,11 @@ namespace UnityEngine.Animations.Rigging
         public float targetPositionWeight, targetRotationWeight, hintWeight;
     }
 
-    /// <summary>Keeps its data and weight; the bones are not moved.</summary>
-    public class TwoBoneIKConstraint : MonoBehaviour, IRigConstraint
+    /// <summary>Keeps its data; the bones are not moved.</summary>
+    public class TwoBoneIKConstraint : MonoBehaviour
     {
         [SerializeField] TwoBoneIKConstraintData m_Data = new TwoBoneIKConstraintData { targetPositionWeight = 1f, targetRotationWeight = 1f, hintWeight = 1f };
-        [SerializeField] float m_Weight = 1f;
         public ref TwoBoneIKConstraintData data => ref m_Data;
-        public float weight { get => m_Weight; set => m_Weight = Mathf.Clamp01(value); }
-    }
-
-    [Serializable]
-    public struct MultiAimConstraintData
-    {
-        public Transform constrainedObject;
-        public Vector3 offset;
-    }
-
-    public class MultiAimConstraint : MonoBehaviour, IRigConstraint
-    {
-        [SerializeField] MultiAimConstraintData m_Data;
-        [SerializeField] float m_Weight = 1f;
-        public ref MultiAimConstraintData data => ref m_Data;
-        public float weight { get => m_Weight; set => m_Weight = Mathf.Clamp01(value); }
     }
 }
 
@@ -266,17 +217,12 @@ namespace UnityEngine.AI
         Vector3 m_destination;
         bool m_hasPath;
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public bool updateRotation { get; set; } = true;
         public bool isStopped { get; set; }
         public Vector3 velocity { get; set; }
-        public bool isOnNavMesh => true;
-        public bool pathPending => false;
         public bool hasPath => m_hasPath;
         public Vector3 destination { get => m_hasPath ? m_destination : transform.position; set => SetDestination(value); }
-        public float remainingDistance => m_hasPath ? Flat(m_destination - transform.position).magnitude : 0f;
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
 
@@ -286,8 +232,6 @@ namespace UnityEngine.AI
             m_hasPath = Flat(m_destination - transform.position).magnitude > stoppingDistance + 1e-4f;
             return true;
         }
-        public void ResetPath() { m_hasPath = false; velocity = Vector3.zero; }
-        public void Warp(Vector3 position) { transform.position = position; m_hasPath = false; }
 
         internal void Move(float deltaTime)
         {

@@ -12,29 +12,21 @@ namespace UnityEngine
 {
     #region Attributes
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
+    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute { public readonly Type[] Types; public RequireComponent(params Type[] types) { Types = types; } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
     #endregion
 
     /// <summary>Stand-in only: components that show text in Engine.Dump.</summary>
     public interface IDumpable { string DumpText(); }
 
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum Space { World, Self }
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
     public enum CursorLockMode { None, Locked, Confined }
@@ -49,7 +41,6 @@ namespace UnityEngine
         string m_name = "";
 
         public virtual string name { get => m_name; set => m_name = value ?? ""; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => m_id;
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override int GetHashCode() => m_id;
@@ -79,8 +70,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
             => (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Cloner.Instantiate(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
             => (T)Cloner.Instantiate(original, parent, true, position, rotation);
 
@@ -147,7 +136,6 @@ namespace UnityEngine
         }
 
         public Transform transform => m_transform;
-        public GameObject gameObject => this;
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy => !m_destroyed && m_activeSelf &&
             (m_transform.m_parent != null ? m_transform.m_parent.gameObject.activeInHierarchy : !m_isAssetRoot && m_scene != null && m_scene.loaded);
@@ -174,8 +162,6 @@ namespace UnityEngine
             if (now) Engine.WakeTree(this);
             else Engine.SleepTree(this);
         }
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         #region Components
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -204,10 +190,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => m_components.FirstOrDefault(c => !c.m_destroyed && type.IsInstanceOfType(c));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => m_components.Where(c => !c.m_destroyed).OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -230,16 +213,6 @@ namespace UnityEngine
         }
         #endregion
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            foreach (Component c in m_components.ToArray())
-                if (c is MonoBehaviour && !c.m_destroyed) received |= Engine.Call(c, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
         public static GameObject Find(string name)
         {
             if (!name.Contains('/')) return Engine.FindActive(name);
@@ -252,8 +225,6 @@ namespace UnityEngine
                 }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.ActiveObjects().Where(g => g.tag == tag).ToArray();
     }
     #endregion
 
@@ -266,20 +237,12 @@ namespace UnityEngine
         public GameObject gameObject => m_go;
         public Transform transform => m_go?.m_transform;
         public override string name { get => m_go?.name; set { if (m_go != null) m_go.name = value; } }
-        public string tag { get => m_go.tag; set => m_go.tag = value; }
         public bool CompareTag(string tag) => m_go.tag == tag;
 
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_go.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_go.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => m_go.GetComponents(results);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => m_go.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_go.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => m_go.SendMessage(methodName, value, options);
 
         /// <summary>Stand-in hook: a clone made by Instantiate gets its own copies of mutable state.</summary>
         internal virtual void OnCloned(Component original) { }
@@ -321,19 +284,11 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Messages.Find(GetType(), methodName).Invoke(this, null));
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_owner == this) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in Engine.s_coroutines) if (co.m_owner == this && co.m_root == routine) co.Stop();
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in Engine.s_coroutines) if (co.m_owner == this) co.Stop();
         }
-        public void Invoke(string methodName, float time) => StartCoroutine(Delayed(methodName, time));
-        IEnumerator Delayed(string methodName, float time) { yield return new WaitForSeconds(time); Engine.Call(this, methodName); }
-        public static void print(object message) => Debug.Log(message);
     }
     #endregion
 
@@ -424,22 +379,6 @@ namespace UnityEngine
         public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
         public override bool keepWaiting => m_predicate();
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_end = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_end < 0f) m_end = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < m_end) return true;
-                m_end = -1f;
-                return false;
-            }
-        }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -449,12 +388,6 @@ namespace UnityEngine
         public bool isDone => m_isDone;
         public float progress => m_isDone ? 1f : allowSceneActivation ? 0f : 0.9f;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_isDone) value(this); else m_completed += value; }
-            remove => m_completed -= value;
-        }
         Action<AsyncOperation> m_completed;
         internal void Finish()
         {
@@ -474,47 +407,28 @@ namespace UnityEngine
         static float s_delta;
         public static float deltaTime { get => s_inFixed ? fixedDeltaTime : s_delta; internal set => s_delta = value; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; internal set; }
-        public static float timeSinceLevelLoad => time;
         public static float unscaledTime { get; internal set; }
         public static float fixedTime { get; internal set; }
-        public static float fixedUnscaledTime => fixedTime;
         public static float fixedDeltaTime { get; set; } = 1f / 60f;
         public static float timeScale { get; set; } = 1f;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float realtimeSinceStartup { get; internal set; }
-        public static double realtimeSinceStartupAsDouble => realtimeSinceStartup;
         public static int frameCount { get; internal set; }
         public static int captureFramerate { get; set; }
-        public static bool inFixedTimeStep => s_inFixed;
         internal static float FrameStep => captureFramerate > 0 ? 1f / captureFramerate : 1f / 60f;
     }
 
     public static class Debug
     {
         static readonly object s_lock = new object();
-        public static bool isDebugBuild => true;
         static string Text(object message) => message?.ToString() ?? "Null";
         static void Out(string text) { lock (s_lock) Console.Out.WriteLine(text); }
         static void Err(string text) { lock (s_lock) { Engine.ErrorCount++; Console.Out.Flush(); Console.Error.WriteLine(text); } }
         public static void Log(object message) => Out(Text(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Out("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Err("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Err("Exception: " + exception);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition, object message = null) { if (!condition) LogError("Assertion failed" + (message != null ? ": " + message : "")); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
     }
 
     public static class Application
@@ -523,22 +437,10 @@ namespace UnityEngine
         static string Dir(string sub) { string p = Path.Combine(s_root, sub); Directory.CreateDirectory(p); return p; }
         public static RuntimePlatform platform =>
             OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isFocused => true;
-        public static bool runInBackground { get; set; } = true;
-        public static int targetFrameRate { get; set; } = -1;
-        public static string productName => "Torvotor World";
-        public static string companyName => "Torvotor";
-        public static string version => "1.0";
         public static string dataPath => Dir("Data");
         public static string persistentDataPath => Dir("Persistent");
         public static string streamingAssetsPath => Dir(Path.Combine("Data", "StreamingAssets"));
-        public static string temporaryCachePath => Dir("Cache");
         public static void Quit() { Engine.QuitRequested = true; }
-        public static void Quit(int exitCode) => Quit();
-        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
     public static class Cursor
@@ -552,8 +454,6 @@ namespace UnityEngine
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static float dpi => 96f;
-        public static bool fullScreen { get; set; } = true;
     }
     #endregion
 
@@ -1122,7 +1022,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_localPosition; set { m_localPosition = value; hasChanged = true; } }
         public Quaternion localRotation { get => m_localRotation; set { m_localRotation = value.normalized; hasChanged = true; } }
         public Vector3 localScale { get => m_localScale; set { m_localScale = value; hasChanged = true; } }
-        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -1141,36 +1040,19 @@ namespace UnityEngine
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
-        public Matrix4x4 localToWorldMatrix => m_parent == null
-            ? Matrix4x4.TRS(m_localPosition, m_localRotation, m_localScale)
-            : m_parent.localToWorldMatrix * Matrix4x4.TRS(m_localPosition, m_localRotation, m_localScale);
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void SetLocalPositionAndRotation(Vector3 position, Quaternion rotation) { localPosition = position; localRotation = rotation; }
-
         #region Points and directions
         public Vector3 TransformPoint(Vector3 p)
         {
             for (Transform t = this; t != null; t = t.m_parent) p = t.m_localPosition + t.m_localRotation * Vector3.Scale(t.m_localScale, p);
             return p;
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (m_parent != null) p = m_parent.InverseTransformPoint(p);
             return Divide(Quaternion.Inverse(m_localRotation) * (p - m_localPosition), m_localScale);
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
-        public Vector3 TransformVector(Vector3 v)
-        {
-            for (Transform t = this; t != null; t = t.m_parent) v = t.m_localRotation * Vector3.Scale(t.m_localScale, v);
-            return v;
-        }
         public Vector3 InverseTransformVector(Vector3 v)
         {
             if (m_parent != null) v = m_parent.InverseTransformVector(v);
@@ -1180,10 +1062,6 @@ namespace UnityEngine
         #endregion
 
         #region Moves
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-            => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -1203,33 +1081,14 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 dir = worldPosition - position;
-            if (dir.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(dir, worldUp);
-        }
         #endregion
 
         #region Hierarchy
         public Transform parent { get => m_parent; set => SetParent(value, true); }
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount => m_children.Count;
-        public Transform GetChild(int index) => m_children[index];
         public IEnumerator GetEnumerator() => m_children.ToList().GetEnumerator();
-        public int GetSiblingIndex() => m_parent != null ? m_parent.m_children.IndexOf(this) : gameObject.SceneData?.roots.IndexOf(gameObject) ?? 0;
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            m_parent.m_children.Remove(this);
-            m_parent.m_children.Insert(Math.Clamp(index, 0, m_parent.m_children.Count), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null); }
 
         public Transform Find(string path)
         {
@@ -1299,25 +1158,16 @@ namespace UnityEngine.Assertions
     {
         static void Fail(string message) => Debug.LogException(new AssertionException("Assertion failure. " + message));
         public static void IsTrue(bool condition, string message = null) { if (!condition) Fail(message ?? "Value was False"); }
-        public static void IsFalse(bool condition, string message = null) { if (condition) Fail(message ?? "Value was True"); }
-        public static void IsNull(object value, string message = null) { if (value is Object o ? o : value != null) Fail(message ?? "Value was not Null"); }
-        public static void IsNotNull(object value, string message = null) { if (value is Object o ? !o : value == null) Fail(message ?? "Value was Null"); }
-        public static void AreEqual<T>(T expected, T actual, string message = null) { if (!Equals(expected, actual)) Fail(message ?? $"Values are not equal: {expected} != {actual}"); }
-        public static void AreNotEqual<T>(T expected, T actual, string message = null) { if (Equals(expected, actual)) Fail(message ?? $"Values are equal: {expected}"); }
     }
 }
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> m_listeners = new List<Delegate>();
-        public void RemoveAllListeners() => m_listeners.Clear();
-        public int GetPersistentEventCount() => m_listeners.Count;
         internal UnityEventBase Copy()
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
@@ -1327,27 +1177,10 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) => m_listeners.Add(call);
-        public void RemoveListener(UnityAction call) => m_listeners.Remove(call);
-        public void Invoke() { foreach (UnityAction a in m_listeners.ToArray()) a(); }
-    }
-
-    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => m_listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_listeners.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_listeners.ToArray()) a(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => m_listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => m_listeners.Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in m_listeners.ToArray()) a(arg0, arg1); }
     }
 }
 

@@ -88,9 +88,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int _button) => GetKeyDown(KeyCode.Mouse0 + _button);
         public static bool GetMouseButtonUp(int _button) => GetKeyUp(KeyCode.Mouse0 + _button);
         public static bool anyKey => Device.Held.Count > 0;
-        public static bool anyKeyDown => Device.Down.Count > 0;
         public static Vector3 mousePosition => new Vector3(Device.Position.x, Device.Position.y, 0f);
-        public static Vector2 mouseScrollDelta => new Vector2(0f, Device.Wheel);
 
         /// <summary>The default Input Manager axes; other names throw as in Unity. Mouse axes are the raw delta.</summary>
         public static float GetAxis(string _axisName)
@@ -106,7 +104,6 @@ namespace UnityEngine
             }
         }
 
-        public static float GetAxisRaw(string _axisName) => GetAxis(_axisName);
         public static bool GetButton(string _buttonName) => Button(_buttonName, GetKey);
         public static bool GetButtonDown(string _buttonName) => Button(_buttonName, GetKeyDown);
         public static bool GetButtonUp(string _buttonName) => Button(_buttonName, GetKeyUp);
@@ -227,7 +224,6 @@ namespace UnityEngine.InputSystem
             return (TValue)Convert.ChangeType(f, typeof(TValue));
         }
 
-        public bool IsPressed() => enabled && Magnitude(Read()) >= 0.5f;
         public bool triggered { get; private set; }
 
         internal static void EvaluateAll()
@@ -314,7 +310,6 @@ namespace UnityEngine.InputSystem
             public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
             public TValue ReadValue<TValue>() where TValue : struct => action.ReadValue<TValue>();
-            public bool ReadValueAsButton() => action.ReadValue<float>() >= 0.5f;
         }
     }
 
@@ -322,7 +317,6 @@ namespace UnityEngine.InputSystem
     {
         private readonly List<InputAction> m_actions = new List<InputAction>();
         public string name { get; }
-        public IReadOnlyList<InputAction> actions => m_actions;
         public bool enabled { get; private set; }
 
         public InputActionMap(string name = null) { this.name = name; }
@@ -335,15 +329,6 @@ namespace UnityEngine.InputSystem
             if (enabled) action.Enable();
             return action;
         }
-
-        public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
-        {
-            var found = m_actions.Find(a => string.Equals(a.name, actionNameOrId, StringComparison.OrdinalIgnoreCase));
-            if (found == null && throwIfNotFound) throw new ArgumentException($"Cannot find action '{actionNameOrId}' in '{name}'");
-            return found;
-        }
-
-        public InputAction this[string actionNameOrId] => FindAction(actionNameOrId, true);
 
         public void Enable() { enabled = true; foreach (var a in m_actions) a.Enable(); }
         public void Disable() { enabled = false; foreach (var a in m_actions) a.Disable(); }

@@ -15,10 +15,8 @@ namespace UnityEngine
         static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "Character" };
         int m_mask;
         public int value { get => m_mask; set => m_mask = value; }
-        public static implicit operator int(LayerMask mask) => mask.m_mask;
         public static implicit operator LayerMask(int mask) => new LayerMask { m_mask = mask };
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -33,37 +31,25 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
         public Vector3 relativeVelocity { get; internal set; }
     }
 
     public class ControllerColliderHit
     {
-        public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
-        public float moveLength { get; internal set; }
     }
 
     #region Colliders
     public abstract class Collider : Component
     {
         internal bool m_enabled = true;
-        public bool enabled { get => m_enabled; set => m_enabled = value; }
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         internal bool Live => !m_destroyed && m_enabled && m_go != null && m_go.activeInHierarchy;
@@ -141,7 +127,6 @@ namespace UnityEngine
     public class MeshCollider : BoxShape
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         internal override Bounds LocalBox => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
     }
 
@@ -245,58 +230,17 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A capsule moved by Move; touching non-trigger colliders sends OnControllerColliderHit.</summary>
-    public class CharacterController : CapsuleCollider
-    {
-        public float stepOffset { get; set; } = 0.3f;
-        public float skinWidth { get; set; } = 0.08f;
-        public float slopeLimit { get; set; } = 45f;
-        public Vector3 velocity { get; private set; }
-        public bool isGrounded { get; private set; }
-
-        public CollisionFlags Move(Vector3 motion)
-        {
-            Vector3 start = transform.position;
-            Segment(out Vector3 a, out Vector3 b, out float r);
-            float feet = Mathf.Min(a.y, b.y) - r;
-            isGrounded = false;
-            if (motion.y <= 0f && Physics.Raycast(new Vector3(start.x, feet + 0.1f, start.z), Vector3.down, out RaycastHit ground, 0.1f - motion.y + skinWidth, ~0, QueryTriggerInteraction.Ignore, this))
-            {
-                motion.y = Mathf.Max(motion.y, ground.point.y - feet);
-                isGrounded = true;
-            }
-            transform.position = start + motion;
-            velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
-            foreach (Collider other in Physics.Touching(this))
-                if (!other.isTrigger)
-                {
-                    Vector3 p = other.ClosestPoint(transform.position);
-                    Engine.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit
-                    {
-                        controller = this, collider = other, point = p, normal = (transform.position - p).normalized,
-                        moveDirection = motion.normalized, moveLength = motion.magnitude
-                    });
-                }
-            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
-        }
-        public bool SimpleMove(Vector3 speed) { Move((speed + Physics.gravity) * Time.deltaTime); return isGrounded; }
-    }
-    [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
     #endregion
 
     public class Rigidbody : Component
     {
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 position) => transform.position = position;
         public void MoveRotation(Quaternion rotation) => transform.rotation = rotation;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -311,9 +255,6 @@ namespace UnityEngine
                 _ => force,
             };
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void Sleep() => velocity = Vector3.zero;
-        public void WakeUp() { }
 
         /// <summary>Velocity and gravity for one fixed step; lands on non-trigger colliders below.</summary>
         internal void Integrate(float dt)
@@ -344,8 +285,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
-        public const int IgnoreRaycastLayer = 1 << 2;
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
 
@@ -360,8 +299,6 @@ namespace UnityEngine
             hit = hits[0];
             return true;
         }
-        internal static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask, QueryTriggerInteraction q, Collider ignore)
-            => Cast(new Ray(origin, direction), maxDistance, layerMask, q, new[] { ignore }, out hit);
 
         static IEnumerable<RaycastHit> All(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction q)
         {
@@ -380,15 +317,6 @@ namespace UnityEngine
             => Cast(ray, maxDistance, layerMask, queryTriggerInteraction, null, out hitInfo);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Cast(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction, null, out hitInfo);
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Cast(ray, maxDistance, layerMask, queryTriggerInteraction, null, out _);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Cast(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction, null, out _);
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => All(ray, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Live().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (!c.isTrigger || queryTriggerInteraction != QueryTriggerInteraction.Ignore)
-                && (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         #endregion
 
         #region Overlaps, triggers and collisions
@@ -410,8 +338,6 @@ namespace UnityEngine
             }
             return false;
         }
-
-        internal static IEnumerable<Collider> Touching(Collider c) => Live().Where(o => o != c && o.gameObject != c.gameObject && Overlap(c, o)).ToList();
 
         static readonly Dictionary<(Collider, Collider), bool> s_contacts = new Dictionary<(Collider, Collider), bool>();
         internal static void ResetState() { s_contacts.Clear(); s_mouseOver = null; s_mouseDown = null; }

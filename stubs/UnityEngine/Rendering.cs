@@ -5,11 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
@@ -17,10 +12,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = Color.black;
         public RenderTexture targetTexture { get; set; }
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
@@ -29,8 +20,6 @@ namespace UnityEngine
         static IEnumerable<Camera> Enabled => Engine.AllActiveComponents<Camera>().Where(c => c.enabled);
         /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
         public static Camera main => Enabled.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Enabled.FirstOrDefault();
-        public static Camera[] allCameras => Enabled.ToArray();
-        public static int allCamerasCount => Enabled.Count();
 
         /// <summary>Viewport point (0..1, 0..1, distance) to world.</summary>
         public Vector3 ViewportToWorldPoint(Vector3 v)
@@ -53,10 +42,8 @@ namespace UnityEngine
             float z = Mathf.Abs(local.z) < 1e-6f ? 1e-6f : local.z;
             return new Vector3(local.x / (z * h * aspect) * 0.5f + 0.5f, local.y / (z * h) * 0.5f + 0.5f, local.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
         public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
         public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         public Ray ViewportPointToRay(Vector3 v)
         {
             Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
@@ -71,14 +58,6 @@ namespace UnityEngine
             Vector3 v = WorldToViewportPoint(p);
             return v.z > nearClipPlane && v.z < farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f;
         }
-        public void Render() { }
-    }
-
-    public class Light : Behaviour
-    {
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
     }
 
     #region Renderers
@@ -87,18 +66,14 @@ namespace UnityEngine
         internal Material[] m_shared = new Material[0];
         bool m_instanced;
         public bool enabled { get; set; } = true;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
 
         public Material sharedMaterial { get => m_shared.FirstOrDefault(); set { m_shared = new[] { value }; m_instanced = false; } }
-        public Material[] sharedMaterials { get => (Material[])m_shared.Clone(); set { m_shared = value ?? new Material[0]; m_instanced = false; } }
         /// <summary>This renderer's own copy of its material (made on first use).</summary>
         public Material material
         {
             get { Instance(); return m_shared.FirstOrDefault(); }
             set { m_shared = new[] { value }; m_instanced = true; }
         }
-        public Material[] materials { get { Instance(); return (Material[])m_shared.Clone(); } set { m_shared = value; m_instanced = true; } }
         void Instance()
         {
             if (m_instanced) return;
@@ -129,27 +104,10 @@ namespace UnityEngine
         }
     }
 
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
-
     public class LineRenderer : Renderer
     {
         List<Vector3> m_positions = new List<Vector3>();
-        public int positionCount
-        {
-            get => m_positions.Count;
-            set { while (m_positions.Count < value) m_positions.Add(Vector3.zero); if (m_positions.Count > value) m_positions.RemoveRange(value, m_positions.Count - value); }
-        }
-        public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public void SetPosition(int index, Vector3 position) => m_positions[index] = position;
-        public Vector3 GetPosition(int index) => m_positions[index];
         public void SetPositions(Vector3[] positions) { m_positions = positions.ToList(); }
-        public int GetPositions(Vector3[] positions) { m_positions.CopyTo(0, positions, 0, Math.Min(positions.Length, m_positions.Count)); return m_positions.Count; }
         internal override void OnCloned(Component original) { base.OnCloned(original); m_positions = ((LineRenderer)original).m_positions.ToList(); }
     }
 
@@ -172,19 +130,13 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Bounds bounds { get; set; }
         public int vertexCount => m_vertices.Length;
-        public int subMeshCount { get; set; } = 1;
 
         public Mesh() { name = ""; }
         public void Clear() { m_vertices = new Vector3[0]; triangles = new int[0]; colors = new Color[0]; normals = new Vector3[0]; uv = new Vector2[0]; bounds = default; }
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-        public void SetVertices(Vector3[] inVertices) => vertices = (Vector3[])inVertices.Clone();
         public void SetTriangles(List<int> inTriangles, int submesh) => triangles = inTriangles.ToArray();
-        public void SetTriangles(int[] inTriangles, int submesh) => triangles = (int[])inTriangles.Clone();
-        public int[] GetTriangles(int submesh) => (int[])triangles.Clone();
         public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
         public void SetColors(Color[] inColors) => colors = (Color[])inColors.Clone();
-        public void SetNormals(List<Vector3> inNormals) => normals = inNormals.ToArray();
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); }
         public void RecalculateBounds()
         {
             if (m_vertices.Length == 0) { bounds = default; return; }
@@ -249,91 +201,37 @@ namespace UnityEngine
         public bool HasProperty(string name) => HasProperty(Shader.PropertyToID(name));
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
         public void SetColor(int nameID, Color value) => m_properties[nameID] = value;
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public Color GetColor(int nameID) => Get(nameID, Color.white);
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
-        public void SetFloat(int nameID, float value) => m_properties[nameID] = value;
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public float GetFloat(int nameID) => m_properties.TryGetValue(nameID, out object v) ? Convert.ToSingle(v) : 0f;
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public void SetInt(int nameID, int value) => m_properties[nameID] = value;
         public void SetInt(string name, int value) => SetInt(Shader.PropertyToID(name), value);
         public int GetInt(int nameID) => m_properties.TryGetValue(nameID, out object v) ? Convert.ToInt32(v) : 0;
         public int GetInt(string name) => GetInt(Shader.PropertyToID(name));
-        public void SetInteger(int nameID, int value) => SetInt(nameID, value);
-        public int GetInteger(int nameID) => GetInt(nameID);
         public void SetVector(int nameID, Vector4 value) => m_properties[nameID] = value;
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-        public Vector4 GetVector(int nameID) => Get(nameID, Vector4.zero);
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
         public void SetTexture(int nameID, Texture value) => m_properties[nameID] = value;
-        public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-        public Texture GetTexture(int nameID) => Get<Texture>(nameID, null);
-        public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
         public void SetVectorArray(int nameID, Vector4[] values) => m_properties[nameID] = (Vector4[])values.Clone();
-        public void SetVectorArray(int nameID, List<Vector4> values) => m_properties[nameID] = values.ToArray();
-        public void SetVectorArray(string name, Vector4[] values) => SetVectorArray(Shader.PropertyToID(name), values);
         public Vector4[] GetVectorArray(int nameID) => Get<Vector4[]>(nameID, null);
         public Vector4[] GetVectorArray(string name) => GetVectorArray(Shader.PropertyToID(name));
-        public void SetFloatArray(int nameID, float[] values) => m_properties[nameID] = (float[])values.Clone();
-        public float[] GetFloatArray(int nameID) => Get<float[]>(nameID, null);
-        public void SetColorArray(int nameID, Color[] values) => m_properties[nameID] = (Color[])values.Clone();
-        public void EnableKeyword(string keyword) => m_keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => m_keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => m_keywords.Contains(keyword);
     }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     /// <summary>A blank placeholder texture with its pixels kept.</summary>
-    public class Texture2D : Texture
-    {
-        Color[] m_pixels;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; m_pixels = new Color[width * height]; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public Color GetPixel(int x, int y) => m_pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
-        public Color[] GetPixels() => (Color[])m_pixels.Clone();
-        public void SetPixels(Color[] colors) => m_pixels = (Color[])colors.Clone();
-        public void Apply() { }
-    }
+    public class Texture2D : Texture { }
 
     /// <summary>A placeholder: keeps its size only.</summary>
     public class RenderTexture : Texture
     {
         public int depth { get; set; }
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public bool Create() => true;
-        public void Release() { }
     }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
-    }
     #endregion
-
-    /// <summary>Editor drawing: does nothing here.</summary>
-    public static class Gizmos
-    {
-        public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-    }
 }

@@ -25,10 +25,6 @@ namespace UnityEngine.SceneManagement
         public string name => m_data?.name;
         public bool isLoaded => m_data != null && m_data.loaded;
         public int handle => m_data?.handle ?? 0;
-        public int buildIndex => m_data == null ? -1 : SceneManager.s_registered.Keys.ToList().IndexOf(m_data.name);
-        public int rootCount => m_data?.roots.Count ?? 0;
-        public bool IsValid() => m_data != null;
-        public GameObject[] GetRootGameObjects() => m_data?.roots.ToArray() ?? new GameObject[0];
 
         public bool Equals(Scene other) => m_data == other.m_data;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
@@ -48,16 +44,9 @@ namespace UnityEngine.SceneManagement
         static IEnumerable<SceneData> Loaded => Engine.s_scenes.Where(s => s.loaded);
 
         public static int sceneCount => Loaded.Count();
-        public static int sceneCountInBuildSettings => s_registered.Count;
         public static Scene GetSceneAt(int index) => new Scene(Loaded.ElementAt(index));
         public static Scene GetSceneByName(string name) => new Scene(Loaded.FirstOrDefault(s => s.name == name));
         public static Scene GetActiveScene() => new Scene(Engine.TargetScene());
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            Engine.s_activeScene = scene.m_data;
-            return true;
-        }
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
@@ -68,8 +57,6 @@ namespace UnityEngine.SceneManagement
             => LoadScene(NameAt(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
             => Load(sceneName, mode, Time.frameCount + 1);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-            => LoadSceneAsync(NameAt(sceneBuildIndex), mode);
 
         static string NameAt(int index) => index >= 0 && index < s_registered.Count ? s_registered.Keys.ElementAt(index) : "#" + index;
 
@@ -94,7 +81,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(NameAt(sceneBuildIndex));
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (!scene.isLoaded || sceneCount <= 1)

@@ -80,8 +80,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
@@ -92,7 +90,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Mouse pointers: -1 left, -2 right, -3 middle.</summary>
         public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public int clickCount { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
@@ -114,27 +111,18 @@ namespace UnityEngine.UI
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-        public ScaleMode uiScaleMode { get; set; }
-        public ScreenMatchMode screenMatchMode { get; set; }
-        public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-        public float matchWidthOrHeight { get; set; }
-        public float referencePixelsPerUnit { get; set; } = 100;
     }
 
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public bool raycastTarget { get; set; } = true;
     }
 
     public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public Sprite sprite { get; set; }
-        public float fillAmount { get => m_fill; set => m_fill = Mathf.Clamp01(value); }
-        private float m_fill = 1f;
     }
 
     public class Text : MaskableGraphic, IDumpable
@@ -149,16 +137,6 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
-    public class Button : Selectable, IPointerClickHandler
-    {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left && interactable) onClick.Invoke();
-        }
-    }
-
     /// <summary>value is clamped to [minValue, maxValue] (rounded if wholeNumbers); a change calls onValueChanged.</summary>
     public class Slider : Selectable, IDumpable
     {
@@ -168,10 +146,7 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
         public virtual float value { get => m_Value; set => Set(value, true); }
-        public float normalizedValue => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value);
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
         private void Set(float _input, bool _notify)
         {
@@ -192,7 +167,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_IsOn = true;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         private void Set(bool _value, bool _notify)
         {
@@ -218,7 +192,6 @@ namespace TMPro
     {
         [SerializeField] protected string m_text = string.Empty;
         public virtual string text { get => m_text; set => m_text = value ?? string.Empty; }
-        public void SetText(string sourceText) => text = sourceText;
         public string DumpText() => m_text;
     }
 
