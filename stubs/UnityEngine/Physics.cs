@@ -294,7 +294,8 @@ namespace UnityEngine
         internal static bool Cast(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction q, ICollection<Collider> ignore, out RaycastHit hit)
         {
             hit = default;
-            RaycastHit[] hits = All(ray, maxDistance, layerMask, q).Where(h => ignore == null || !ignore.Contains(h.collider)).ToArray();
+            // A public raycast (no ignore list) misses the colliders its origin is inside, as Unity's does.
+            RaycastHit[] hits = All(ray, maxDistance, layerMask, q).Where(h => ignore == null ? h.distance > 0f : !ignore.Contains(h.collider)).ToArray();
             if (hits.Length == 0) return false;
             hit = hits[0];
             return true;
