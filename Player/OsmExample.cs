@@ -1,3 +1,4 @@
+// The OSM part's example (Player argument --osm FILE): parses a street-map export and shows a node marker at work.
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,3 +1,4 @@
+// Stand-in for the Unity scene "Scene_convexHull": the player builds it in code, with the values the inspector would hold.
 using ConvexHull;
 using ConvexHull.Nodes;
 using ConvexHull.Singletons;

@@ -1,3 +1,4 @@
+// Stand-in for the Unity scene "Scene_kmeans": the player builds it in code, with the values the inspector would hold.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;

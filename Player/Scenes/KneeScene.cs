@@ -1,3 +1,4 @@
+// Stand-in for the Unity scene "Scene_knee": the player builds it in code, with the values the inspector would hold.
 using Knee;
 using TMPro;
 using UnityEngine;

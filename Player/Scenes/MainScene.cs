@@ -1,3 +1,4 @@
+// Stand-in for the Unity scene "Scene_main": the player builds it in code, with the values the inspector would hold.
 using Main;
 using TELSALIA;
 using TELSALIA.Input;

@@ -1,3 +1,4 @@
+// Stand-in for the Unity scene "Scene_portals": the player builds it in code, with the values the inspector would hold.
 using Portal;
 using UnityEngine;
 
