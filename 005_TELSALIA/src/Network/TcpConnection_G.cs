@@ -72,7 +72,7 @@ namespace TELSALIA.Network
                 NetworkStream.Close();
             }
             NetworkStream = null;
-            TcpClient.Close();
+            TcpClient?.Close(); // A host's own client may be closed by its teardown and by the server's goodbye at once
             TcpClient = null;
         }
         void OnMessageRead(IAsyncResult _result)
