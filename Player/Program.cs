@@ -152,7 +152,6 @@ public static class Game
     {
         var text = new GameObject(_name).AddComponent<TextMeshProUGUI>();
         text.transform.SetParent(_parent.transform, false);
-        text.text = string.Empty;
         return text;
     }
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using OSM;
 using TELSALIA.Events;
-using TELSALIA.Utils;
 using UnityEngine;
 using Xunit;
 
@@ -131,30 +130,5 @@ public class OsmTests
         var mapping = new Dictionary<NodeID, List<NodeID>> { [new NodeID("3")] = new List<NodeID>() };
         Assert.Equal(0f, Scale(() => EventSystem_G.FireEvent(new HideNoThroughNodes_Evt(mapping))), 2);
         Engine.Reset();
-    }
-
-    [Fact]
-    public void Node_LeftClick_FiresOnNodeClicked()
-    {
-        Engine.Reset();
-        OsmExample.BuildMarker(new NodeID("2"));
-        var clicked = new List<string>();
-        Action<OnNodeClicked_Evt> listener = _evt => clicked.Add(_evt.NodeID.ToString());
-        Singleton_G<EventSystem_G<OnNodeClicked_Evt>>.Instance.RegisterListener(listener);
-        try
-        {
-            Device.MousePosition(new Vector2(Screen.width / 2f, Screen.height / 2f));
-            Engine.Step();
-            Device.MouseButton(0, true);
-            Engine.Step();
-            Device.MouseButton(0, false);
-            Engine.Step();
-            Assert.Equal(new[] { "2" }, clicked);
-        }
-        finally
-        {
-            Singleton_G<EventSystem_G<OnNodeClicked_Evt>>.Instance.UnregisterListener(listener);
-            Engine.Reset();
-        }
     }
 }

@@ -54,8 +54,8 @@ public static class KMeansScene
         Engine.Set(listener, "m_algorithmSpeed", AlgorithmSpeed.WAIT_FOR_CLICK);
         Engine.Set(listener, "m_dataNumber", 20);
         Engine.Set(listener, "m_barycenterNumber", 4);
-        Engine.Set(listener, "m_modeText", Text(canvas, "ModeText"));
-        Engine.Set(listener, "m_commandText", Text(canvas, "CommandText"));
+        Engine.Set(listener, "m_modeText", Game.Text(canvas, "ModeText"));
+        Engine.Set(listener, "m_commandText", Game.Text(canvas, "CommandText"));
         var explanation = new GameObject("Explanation");
         explanation.transform.SetParent(canvas.transform, false);
         explanation.AddComponent<TextMeshProUGUI>().text = "Space: next step | Up/Down arrows: mode | R: restart | F: freeze or free the data | drag a data with the mouse | X: skip | Tab: inputs | Escape: back";
@@ -79,13 +79,6 @@ public static class KMeansScene
     {
         _renderer.sharedMaterial = new Material(Shader.Find(_shader)) { color = _color };
         return _renderer;
-    }
-
-    static TextMeshProUGUI Text(GameObject _parent, string _name)
-    {
-        var text = new GameObject(_name).AddComponent<TextMeshProUGUI>();
-        text.transform.SetParent(_parent.transform, false);
-        return text;
     }
 
     /// <summary>Stand-in for what the Voronoi shader draws: the centroid count, positions and colours its material holds.</summary>

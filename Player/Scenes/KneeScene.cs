@@ -1,6 +1,5 @@
 // Stand-in for the Unity scene "Scene_knee": the player builds it in code, with the values the inspector would hold.
 using Knee;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,8 +25,7 @@ public static class KneeScene
             var button = new GameObject($"ViewButton_{i}");
             button.transform.SetParent(canvas.transform, false);
             button.transform.localPosition = new Vector3(-300f + 200f * i, -450f, 0f);
-            var text = new GameObject("Text").AddComponent<TextMeshProUGUI>();
-            text.transform.SetParent(button.transform, false);
+            var text = Game.Text(button, "Text");
             text.text = VIEWS[i];
             buttons[i] = button.AddComponent<ViewButton_K>();
             Engine.Set(buttons[i], "m_animator", button.AddComponent<Animator>());
