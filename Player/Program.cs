@@ -120,7 +120,7 @@ public static class Game
         Engine.Set(flow, "m_fastFlowProject", Project.EXIT);
 
         BuildLoadingCanvas();
-        BuildLogo();
+        Engine.Set(BuildLogo(), "m_debug", true);
     }
 
     /// <summary>
@@ -173,12 +173,14 @@ public static class Game
         Engine.Set(loading, "m_hideCanvasAnimation", hide);
     }
 
-    private static void BuildLogo()
+    /// <summary>
+    /// The logo canvas, its animator playing the show clip on the "Show" trigger, and the manager.
+    /// </summary>
+    public static CanvasLogo_G BuildLogo()
     {
-        var canvas = new GameObject("CANVAS_LOGOS");
+        var canvas = new GameObject(CanvasLogo_G.LOGO);
         canvas.AddComponent<Canvas>();
         var logo = canvas.AddComponent<CanvasLogo_G>();
-        Engine.Set(logo, "m_debug", true);
         Engine.Set(logo, "actionAtBeginning", CanvasActionAtBeginning.HIDE);
         Text(canvas, "Logo").text = "TELSALIA";
 
@@ -192,5 +194,6 @@ public static class Game
         var manager = new GameObject("LogoManager").AddComponent<LogoManager_G>();
         Engine.Set(manager, "m_logoAnimator", animator);
         Engine.Set(manager, "m_showAnimation", show);
+        return logo;
     }
 }

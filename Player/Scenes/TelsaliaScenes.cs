@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using TELSALIA;
 using TELSALIA.Camera.Module;
 using TELSALIA.InstanceGO.Module;
-using TELSALIA.Logo.Module;
 using TELSALIA.Network;
 using TELSALIA.Network.Module;
 using TELSALIA.UI;
@@ -27,7 +26,7 @@ public static class TelsaliaScenes
     /// </summary>
     public static void Start(int _port = 54010)
     {
-        SceneManager.RegisterScene(LOGO, BuildLogo);
+        SceneManager.RegisterScene(LOGO, () => Game.BuildLogo());
         SceneManager.RegisterScene(CONNECTION, BuildConnection);
         Engine.BuildScene(BOOTSTRAP, () => BuildBootstrap(_port));
     }
@@ -59,25 +58,6 @@ public static class TelsaliaScenes
         Button<StopServerButton>(application, "StopServer");
         Button<ConnectClientButton>(application, "ConnectClient");
         Button<DisconnectClientButton>(application, "DisconnectClient");
-    }
-
-    private static void BuildLogo()
-    {
-        var canvas = new GameObject(CanvasLogo_G.LOGO);
-        canvas.AddComponent<Canvas>();
-        Engine.Set(canvas.AddComponent<CanvasLogo_G>(), "actionAtBeginning", CanvasActionAtBeginning.HIDE);
-        Game.Text(canvas, "Logo").text = "TELSALIA";
-
-        var show = new AnimationClip("LogoShow", 2f);
-        Animator animator = canvas.AddComponent<Animator>();
-        animator.runtimeAnimatorController = new AnimatorController()
-            .State("Idle", null, 0f)
-            .State("Show", a => a.GetTrigger("Show"), show, Game.ClipEnd(show))
-            .Then("Idle");
-
-        var manager = new GameObject("LogoManager").AddComponent<LogoManager_G>();
-        Engine.Set(manager, "m_logoAnimator", animator);
-        Engine.Set(manager, "m_showAnimation", show);
     }
 
     private static void BuildConnection()
