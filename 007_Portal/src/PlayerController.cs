@@ -34,11 +34,7 @@ namespace Portal
         protected override void OnDestroy()
         {
             Services_G.Remove<IPlayerController>(this);
-            // The camera service may already be gone when everything is torn down.
-            if (Services_G.Has<TELSALIA.Camera.API.ICamerasService_G>())
-            {
-                base.OnDestroy();
-            }
+            base.OnDestroy();
         }
 
         private void Update()
