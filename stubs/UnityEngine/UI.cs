@@ -59,7 +59,9 @@ namespace UnityEngine
                 foreach (var c in t.GetComponents<MonoBehaviour>())
                     if (c is THandler h && c.isActiveAndEnabled) handlers.Add(h);
                 if (handlers.Count == 0) continue;
-                foreach (var h in handlers) _call(h);
+                // As Unity's event system does, a handler's exception is logged and the game goes on.
+                foreach (var h in handlers)
+                    try { _call(h); } catch (System.Exception ex) { Debug.LogException(ex); }
                 return;
             }
         }
