@@ -110,8 +110,12 @@ public static class Game
         // The static camera prefab, instantiated by the flow.
         GameObject staticCamera = Engine.NewPrefab("StaticCamera");
         StaticCamera_G camera = staticCamera.AddComponent<StaticCamera_G>();
-        Engine.Set(camera, "m_camera", staticCamera.AddComponent<UnityEngine.Camera>());
-        Engine.Set(camera, "m_target", staticCamera.transform);
+        var cameraChild = new GameObject("Camera");
+        cameraChild.transform.SetParent(staticCamera.transform, false);
+        Engine.Set(camera, "m_camera", cameraChild.AddComponent<UnityEngine.Camera>());
+        var target = new GameObject("Target");
+        target.transform.SetParent(staticCamera.transform, false);
+        Engine.Set(camera, "m_target", target.transform);
 
         var flow = new GameObject("FlowGlobal").AddComponent<FlowGlobal>();
         Engine.Set(flow, "m_staticCamera", camera);
