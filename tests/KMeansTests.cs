@@ -97,7 +97,7 @@ public class KMeansTests
     }
 
     [Fact]
-    public void ModeAxisSwitchesStepByStepAndContinuousAndTheModeTextFollows()
+    public void ModeAxisSwitchesStepByStepAndContinuousAndTheModeTextFollowsAndBackInClickModeTheCentroidsWait()
     {
         Open();
         Key(KeyCode.UpArrow);
@@ -117,6 +117,10 @@ public class KMeansTests
         Key(KeyCode.DownArrow);
         Assert.Equal("Mode: Wait for click", Text("ModeText"));
         Assert.StartsWith("Centroids moved.", Text("CommandText"));
+        var centroids = Barycenters.Select(_b => _b.transform.position).ToList();
+        Points[0].transform.position = new Vector3(-30f, 0f, -30f);
+        Engine.Run(2f);
+        Assert.Equal(centroids, Barycenters.Select(_b => _b.transform.position));
     }
 
     [Fact]

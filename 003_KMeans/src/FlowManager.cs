@@ -187,6 +187,7 @@ namespace KMeans
             if ((speed == AlgorithmSpeed.WAIT_FOR_CLICK || speed == AlgorithmSpeed.STEP_BY_STEP) && this.AlgorithmCoroutine.IsRunning == false)
             {
                 this.AlgorithmContinuousCoroutine.StopCoroutine();
+                this.Barycenters.ForEach(_x => _x.StopMoveCoroutine());
                 this.AlgorithmCoroutine.StartCoroutine();
             }
             else if (speed == AlgorithmSpeed.CONTINUOUS && this.AlgorithmContinuousCoroutine.IsRunning == false)
