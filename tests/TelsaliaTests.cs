@@ -745,7 +745,7 @@ public class TelsaliaTests
     {
         Engine.Reset();
         GameObject kept = null, gone = null;
-        TextMeshProUGUI logs = null;
+        TextMeshProUGUI logs = null, fps = null;
         Engine.BuildScene("Test", () =>
         {
             NewServices();
@@ -754,7 +754,8 @@ public class TelsaliaTests
             kept = new GameObject("Kept");
             kept.AddComponent<DontDestroyOnLoad_G>();
             var debug = new GameObject("Debug").AddComponent<Debug_G>();
-            Engine.Set(debug, "m_fpsTextMeshPro", new GameObject("Fps").AddComponent<TextMeshProUGUI>());
+            fps = new GameObject("Fps").AddComponent<TextMeshProUGUI>();
+            Engine.Set(debug, "m_fpsTextMeshPro", fps);
             logs = new GameObject("Logs").AddComponent<TextMeshProUGUI>();
             Engine.Set(debug, "m_logsTextMeshPro", logs);
             var cursors = new GameObject("Cursors").AddComponent<CursorManager_G>();
@@ -769,6 +770,7 @@ public class TelsaliaTests
         Assert.Contains("Current modes: CONTEXT_APPLICATION", logs.text);
         Engine.Run(0.25f);
         Assert.DoesNotContain("hello", logs.text);
+        Assert.Equal("16.7 ms (60 fps)", fps.text);
 
         Assert.Equal(0, Engine.ErrorCount);
         EventSystem_G.FireEvent(new ChangeCursorState_Event(CursorState.READY));

@@ -37,6 +37,7 @@ namespace TELSALIA
 
         void LateUpdate()
         {
+            DeltaTime = Time.unscaledDeltaTime;
             LogsStringBuilder.Clear();
             LogsStringBuilder.AppendLine("Current modes: " + API_Context.Contexts.ToString());
             LogsStringBuilder.AppendLine();
@@ -87,10 +88,8 @@ namespace TELSALIA
         /// </summary>
         void FixedUpdate()
         {
-            // DeltaTime is never assigned in this class, so this reads 0 unless it is set.
             float fpsMS = DeltaTime * 1000.0f;
-            // captureFramerate is 0 unless a capture rate is set, which shows red here.
-            int fps = Time.captureFramerate;
+            float fps = 1.0f / DeltaTime;
 
             if (fps < 30)
             {
