@@ -69,6 +69,19 @@ public class HubTests
     }
 
     [Fact]
+    public void SpaceJumpsAndTheCharacterLandsBackOnTheTiles()
+    {
+        Open();
+        Hold(KeyCode.Z, 1f);
+        Assert.Equal(0f, Character.y, 3);
+        Press(KeyCode.Space);
+        Engine.Run(0.2f);
+        Assert.True(Character.y > 0.5f);
+        Engine.Run(2f);
+        Assert.Equal(0f, Character.y, 3);
+    }
+
+    [Fact]
     public void WalkingStillWorksAfterTheHubIsUnloadedAndLoadedAgain()
     {
         Open();
@@ -170,7 +183,7 @@ public class HubTests
     }
 
     [Fact]
-    public void AHandReachesOnlyAPointInItsShoulderRange()
+    public void AHandReachesOnlyAPointInItsShoulderRangeAndItsFingersFollow()
     {
         Open();
         Transform leftTarget = Find("Arm_LEFT").Find("HandTarget"), rightTarget = Find("Arm_RIGHT").Find("HandTarget");
@@ -185,6 +198,8 @@ public class HubTests
         Assert.InRange(leftTarget.position.x, -0.62f, -0.55f);
         Assert.True(Find("Arm_LEFT").GetComponents<TwoBoneIKConstraint>()[0].data.targetPositionWeight > 0.1f);
         Assert.True(Vector3.Distance(rightRest, rightTarget.position) < 0.05f);
+        Engine.Run(2f);
+        Assert.True(Vector3.Distance(leftTarget.position, Find("Arm_LEFT").Find("ThumbTarget").position) < 0.02f);
     }
 
     [Fact]

@@ -43,13 +43,13 @@ public static class MainScene
         Engine.Set(terrainConfiguration, "m_hexagonTemplate", Tile("Hexagon", false));
         Engine.Set(terrainConfiguration, "m_hexagonEdgeTemplate", Tile("HexagonEdge", true));
 
-        // Character: rigidbody body on the "Character" layer, feet, chest with both arms, head.
+        // Character: dynamic rigidbody body (gravity, lands on the tiles) on the "Character" layer,
+        // feet, chest with both arms, head.
         var playerParams = Engine.NewAsset<PlayerParams>();
         playerParams.m_moveSpeed = 3f;
+        playerParams.m_jumpImpulseFactor = 5f;
         var character = Go("Character", null, Vector3.zero, "Character");
         var rigidbody = character.AddComponent<Rigidbody>();
-        rigidbody.useGravity = false;
-        rigidbody.isKinematic = true;
         var body = character.AddComponent<CapsuleCollider>();
         body.center = new Vector3(0f, 0.9f, 0f);
         body.radius = 0.3f;
@@ -171,13 +171,13 @@ public static class MainScene
         return sphere;
     }
 
-    /// <summary>A tile asset: a thin box whose top is the ground, its renderer and its listener.</summary>
+    /// <summary>A tile asset: a thin box whose top is the ground (a little wider than the hexagon, so neighbours leave no gap), its renderer and its listener.</summary>
     private static HexagonPiece Tile(string _name, bool _isEdge)
     {
         var tile = Engine.NewPrefab(_name);
         var box = tile.AddComponent<BoxCollider>();
         box.center = new Vector3(0f, -0.1f, 0f);
-        box.size = new Vector3(1.7f, 0.2f, 1.7f);
+        box.size = new Vector3(1.8f, 0.2f, 1.8f);
         tile.AddComponent<MeshFilter>();
         var renderer = tile.AddComponent<MeshRenderer>();
         renderer.sharedMaterial = new Material(Shader.Find(_isEdge ? "Main/TerrainWall" : "Main/Hexagon"));
@@ -218,11 +218,14 @@ public static class MainScene
         }
         var hand = Go("Hand", armObject.transform, Vector3.zero, "Character").transform;
         arm.m_handSolver = Solver(new HandSolver(), hand, "HandTarget", new Vector3(0f, -0.3f, 0.2f));
-        arm.m_thumbSolver = Solver(new BoneSolver(), hand, "ThumbTarget", new Vector3(0f, -0.3f, 0.3f));
-        arm.m_indexSolver = Solver(new BoneSolver(), hand, "IndexTarget", new Vector3(0f, -0.3f, 0.3f));
-        arm.m_middleSolver = Solver(new BoneSolver(), hand, "MiddleTarget", new Vector3(0f, -0.3f, 0.3f));
-        arm.m_ringSolver = Solver(new BoneSolver(), hand, "RingTarget", new Vector3(0f, -0.3f, 0.3f));
-        arm.m_pinkySolver = Solver(new BoneSolver(), hand, "PinkyTarget", new Vector3(0f, -0.3f, 0.3f));
+        // The fingers cast from where the hand is placed: in Unity the rig moves the hand bone onto
+        // its target, the stand-in's rig moves no bone.
+        Transform placedHand = arm.m_handSolver.m_target;
+        arm.m_thumbSolver = Solver(new BoneSolver(), placedHand, "ThumbTarget", new Vector3(0f, -0.3f, 0.3f));
+        arm.m_indexSolver = Solver(new BoneSolver(), placedHand, "IndexTarget", new Vector3(0f, -0.3f, 0.3f));
+        arm.m_middleSolver = Solver(new BoneSolver(), placedHand, "MiddleTarget", new Vector3(0f, -0.3f, 0.3f));
+        arm.m_ringSolver = Solver(new BoneSolver(), placedHand, "RingTarget", new Vector3(0f, -0.3f, 0.3f));
+        arm.m_pinkySolver = Solver(new BoneSolver(), placedHand, "PinkyTarget", new Vector3(0f, -0.3f, 0.3f));
         return arm;
     }
 

@@ -50,6 +50,7 @@ namespace Main
             InputStateController.RegisterOnStart(KeyCode.D, OnRightStart);
             InputStateController.RegisterOnStart(KeyCode.Z, OnUpStart);
             InputStateController.RegisterOnStart(KeyCode.S, OnDownStart);
+            InputStateController.RegisterOnStart(KeyCode.Space, OnSpaceDown);
 
             InputStateController.RegisterOnEnd(KeyCode.Q, OnLeftEnd);
             InputStateController.RegisterOnEnd(KeyCode.D, OnRightEnd);
@@ -77,6 +78,7 @@ namespace Main
             InputStateController.UnregisterOnStart(KeyCode.D, OnRightStart);
             InputStateController.UnregisterOnStart(KeyCode.Z, OnUpStart);
             InputStateController.UnregisterOnStart(KeyCode.S, OnDownStart);
+            InputStateController.UnregisterOnStart(KeyCode.Space, OnSpaceDown);
 
             InputStateController.UnregisterOnEnd(KeyCode.Q, OnLeftEnd);
             InputStateController.UnregisterOnEnd(KeyCode.D, OnRightEnd);
