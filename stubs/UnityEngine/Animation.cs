@@ -135,15 +135,13 @@ namespace UnityEngine
             if (old != null)
             {
                 AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
-                foreach (StateMachineBehaviour b in old.behaviours) Guard(() => Own(b).OnStateExit(this, info, 0));
+                foreach (StateMachineBehaviour b in old.behaviours) Debug.Guard(() => Own(b).OnStateExit(this, info, 0));
             }
             m_state = index;
             m_stateTime = 0f;
             AnimatorStateInfo entered = GetCurrentAnimatorStateInfo(0);
-            foreach (StateMachineBehaviour b in States[index].behaviours) Guard(() => Own(b).OnStateEnter(this, entered, 0));
+            foreach (StateMachineBehaviour b in States[index].behaviours) Debug.Guard(() => Own(b).OnStateEnter(this, entered, 0));
         }
-
-        static void Guard(Action call) { try { call(); } catch (Exception ex) { Debug.LogException(ex); } }
 
         /// <summary>One animator update: default state first, then the first other state whose condition holds.</summary>
         internal void Evaluate(float deltaTime)
@@ -162,7 +160,7 @@ namespace UnityEngine
             else
             {
                 AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
-                foreach (StateMachineBehaviour b in current.behaviours) Guard(() => Own(b).OnStateUpdate(this, info, 0));
+                foreach (StateMachineBehaviour b in current.behaviours) Debug.Guard(() => Own(b).OnStateUpdate(this, info, 0));
             }
         }
         bool Guarded(Func<Animator, bool> when) { try { return when(this); } catch (Exception ex) { Debug.LogException(ex); return false; } }

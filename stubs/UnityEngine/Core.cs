@@ -428,6 +428,8 @@ namespace UnityEngine
         public static void LogWarning(object message) => Out("Warning: " + Text(message));
         public static void LogError(object message) => Err("Error: " + Text(message));
         public static void LogException(Exception exception) => Err("Exception: " + exception);
+        /// <summary>Runs a call of game code; its exception is logged and the caller goes on.</summary>
+        internal static void Guard(Action call) { try { call(); } catch (Exception ex) { LogException(ex); } }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
     }
 
@@ -705,8 +707,7 @@ namespace UnityEngine
             Time.deltaTime = step * Time.timeScale;
             Time.time += Time.deltaTime;
 
-            try { BeforeFrame?.Invoke(); }
-            catch (Exception ex) { Debug.LogException(ex); }
+            Debug.Guard(() => BeforeFrame?.Invoke());
             RunStarts();
 
             Time.s_fixedAccumulator += Time.deltaTime;

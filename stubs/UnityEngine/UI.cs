@@ -60,8 +60,7 @@ namespace UnityEngine
                     if (c is THandler h && c.isActiveAndEnabled) handlers.Add(h);
                 if (handlers.Count == 0) continue;
                 // As Unity's event system does, a handler's exception is logged and the game goes on.
-                foreach (var h in handlers)
-                    try { _call(h); } catch (System.Exception ex) { Debug.LogException(ex); }
+                foreach (var h in handlers) Debug.Guard(() => _call(h));
                 return;
             }
         }
