@@ -164,6 +164,13 @@ public class HubTests
         Assert.All(tiles, _t => Assert.Equal(Ring(_t) == 4, _t.m_isEdge));
         Assert.Equal(24, tiles.Count(_t => _t.m_isEdge));
         Assert.All(tiles, _t => Assert.Equal(HexCoordinates_G.FromWorldPosition(_t.transform.position), _t.m_hexCoordinates));
+
+        // A child that is not a tile is left alone when the configuration changes.
+        new GameObject("Marker").transform.SetParent(Find("Terrain"));
+        var generator = Object.FindObjectOfType<TerrainGenerator>();
+        EventSystem_G.FireEvent(new ScriptableObjectChanged_Evt(Engine.Get<TerrainConfiguration>(generator, "m_terrainConfiguration")));
+        Assert.Equal(61, Tiles.Count());
+        Assert.NotNull(Find("Terrain").Find("Marker"));
     }
 
     [Fact]
@@ -200,6 +207,16 @@ public class HubTests
         Assert.True(Vector3.Distance(rightRest, rightTarget.position) < 0.05f);
         Engine.Run(2f);
         Assert.True(Vector3.Distance(leftTarget.position, Find("Arm_LEFT").Find("ThumbTarget").position) < 0.02f);
+
+        // A post ahead, farther than the wall; the wall's collider goes while the hand is on it.
+        var post = new GameObject("Post").AddComponent<BoxCollider>();
+        post.transform.position = new Vector3(-0.4f, 1.3f, 0.75f);
+        post.size = new Vector3(0.2f, 0.4f, 0.2f);
+        Engine.Run(0.5f);
+        Assert.InRange(leftTarget.position.x, -0.62f, -0.55f);
+        Object.Destroy(wall);
+        Engine.Run(2f);
+        Assert.InRange(leftTarget.position.z, 0.6f, 0.7f);
     }
 
     [Fact]

@@ -50,6 +50,7 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         internal bool m_enabled = true;
+        public bool enabled { get => m_enabled; set => m_enabled = value; }
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         internal bool Live => !m_destroyed && m_enabled && m_go != null && m_go.activeInHierarchy;

@@ -86,7 +86,7 @@ namespace Main
             // Shares the position velocity with PlaceBone, so moving between placing and resetting
             // has no sudden change in speed.
             m_target.position = Vector3.SmoothDamp(m_target.position, m_joint.TransformPoint(InitialTargetToJoinPosition), ref m_positionRef, _boneParams.m_positionResetSmooth);
-            m_target.localRotation = Quaternion.Slerp(m_target.localRotation, InitialTargetLocalRotation, _boneParams.m_rotationLerp);
+            m_target.rotation = Quaternion.Slerp(m_target.rotation, m_joint.rotation * InitialTargetLocalRotation, _boneParams.m_rotationLerp);
 
             m_rig.data.targetPositionWeight = Mathf.SmoothDamp(m_rig.data.targetPositionWeight, 0f, ref m_weightPositionRef, _boneParams.m_positionWeightSmooth);
             m_rig.data.targetRotationWeight = Mathf.SmoothDamp(m_rig.data.targetRotationWeight, 0f, ref m_weightRotationRef, _boneParams.m_rotationWeightSmooth);

@@ -26,6 +26,11 @@ namespace Main
             OnValidateInternal();
         }
 
+        private void OnDestroy()
+        {
+            Singleton_G<EventSystem_G<ScriptableObjectChanged_Evt>>.Instance.UnregisterListener(ScriptableObjectChanged_Rcv, false);
+        }
+
 
         /// <summary>
         /// Rebuilds only when the changed asset is this generator's own configuration.
@@ -76,11 +81,14 @@ namespace Main
         {
             m_tiles.Clear();
 
-            // Children without a HexagonPiece add a null entry.
+            // Children without a HexagonPiece are not tiles and are left out.
             foreach (Transform child in this.transform)
             {
                 var piece = child.GetComponent<HexagonPiece>();
-                m_tiles.Add(piece);
+                if (piece != null)
+                {
+                    m_tiles.Add(piece);
+                }
             }
         }
 
