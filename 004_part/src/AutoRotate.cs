@@ -7,13 +7,13 @@ public class AutoRotate : MonoBehaviour
 
     private void Awake()
     {
+        StartCoroutine(UpdateAsync());
     }
 
     private IEnumerator UpdateAsync()
     {
         while (true)
         {
-            Debug.LogError("Here");
             // Premultiplying turns about world up, not local up; angle is m_speed degrees per
             // second of frame time.
             transform.rotation = Quaternion.AngleAxis(Time.deltaTime * m_speed, Vector3.up) * transform.rotation;
