@@ -277,9 +277,9 @@ namespace OSM {
 								isAccepted = AllowedHighway.Contains(value);
 							} else if(key == "maxspeed") {
 								float maxspeed;
-								// Uses the current culture, and values with units such as "50 mph"
-								// fail, leaving the existing speed.
-								if(float.TryParse(value, out maxspeed)) {
+								// Culture-invariant, as the coordinates; values with units such as
+								// "50 mph" fail, leaving the existing speed.
+								if(float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out maxspeed)) {
 									newWay.m_maxSpeed = maxspeed;
 								}
 							} else if(key == "oneway") {
