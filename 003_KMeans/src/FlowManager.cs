@@ -82,6 +82,8 @@ namespace KMeans
 
         private Coroutine_G UpdateShaderCoroutine { get; set; } = default;
 
+        private Action PauseNextStepListener { get; set; } = default;
+
         //
         // Methods
         //
@@ -113,6 +115,8 @@ namespace KMeans
             this.AlgorithmContinuousCoroutine.Dispose();
             
             this.AlgorithmCoroutine.Dispose();
+
+            Singleton_G<EventSystem_G<NextStep_Evt>>.Instance.UnregisterListener(this.PauseNextStepListener, true);
             
             base.OnDestroy();
         }
@@ -430,7 +434,10 @@ namespace KMeans
             void SetNextToTrue() => next = true; 
             
             // The listener is local to this call and unregistered at the end, so a key press
-            // before the pause starts is not counted.
+            // before the pause starts is not counted. A pause stopped midway never reaches its
+            // end, so its listener is kept here and unregistered by the next pause or at destroy.
+            Singleton_G<EventSystem_G<NextStep_Evt>>.Instance.UnregisterListener(this.PauseNextStepListener, true);
+            this.PauseNextStepListener = SetNextToTrue;
             Singleton_G<EventSystem_G<NextStep_Evt>>.Instance.RegisterListener(SetNextToTrue);
 
             var elapsedTime = 0f;
