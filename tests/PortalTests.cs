@@ -51,6 +51,8 @@ public class PortalTests
         Vector3 start = new Vector3(0.3f, 0f, -2f), forward = new Vector3(0.2f, 0f, 1f).normalized;
         Scene(start, forward);
         WalkToWorld2();
+        // Walking through A's area hid no face of another portal.
+        Assert.All(new[] { PortalName.PORTAL_C, PortalName.PORTAL_D }, _name => Assert.True(ShowPreview(_name, Direction.BACKWARD) && ShowPreview(_name, Direction.FORWARD)));
 
         Transform b = Face(PortalName.PORTAL_B, Direction.FORWARD);
         Vector3 position = b.InverseTransformPoint(Player.transform.position);
