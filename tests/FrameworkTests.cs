@@ -36,6 +36,8 @@ public class FrameworkTests
         try { EventSystem_G.FireEvent(new Ping_Evt { Value = 3 }); }
         finally { System.Console.SetOut(previous); }
         Assert.Contains("No receiver", output.ToString());
+
+        Assert.True(new AnimationEnd_Evt(null, "Open") != null);
     }
 
     private class Loading : ILoading
@@ -83,7 +85,14 @@ public class FrameworkTests
         controller.RegisterOnStart(KeyCode.Space, (_data) => calls.Add("start"));
         controller.RegisterOnProcess(KeyCode.Space, (_data) => calls.Add("process"));
         controller.RegisterOnEnd(KeyCode.Space, (_data) => calls.Add("end"));
+        // A callback registers another combination while the callbacks are being fired.
+        controller.RegisterOnStart(KeyCode.Return, (_data) => controller.RegisterOnStart(KeyCode.Tab, (_other) => { }));
         controller.StartListening();
+
+        Device.Key(KeyCode.Return, true);
+        Engine.Step();
+        Device.Key(KeyCode.Return, false);
+        Engine.Step();
 
         Device.Key(KeyCode.Space, true);
         Engine.Step();
@@ -95,6 +104,7 @@ public class FrameworkTests
         Assert.Equal(new[] { "start", "process", "end" }, calls.Distinct());
         Assert.Equal("start", calls.First());
         Assert.Equal("end", calls.Last());
+        Assert.Equal(0, Engine.ErrorCount);
 
         controller.StopListening();
         Assert.False(controller.IsListening);

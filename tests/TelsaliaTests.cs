@@ -516,6 +516,7 @@ public class TelsaliaTests
         Assert.Equal("Loader layer", "loader__layer".ToNormalCase());
         Assert.Equal(new Enum[] { SweepMode.Horizontal, SweepMode.Down }, Extensions_G.GetFlags(SweepMode.Horizontal | SweepMode.Down));
         Assert.Equal(3, Utils_G.PositiveModulo(-1, 4));
+        Assert.True((-3).IsOdd());
 
         StringData_G back = Serialization_G.DeserializeObject<StringData_G>(Serialization_G.SerializeObject(new StringData_G(3, "Hé")));
         Assert.Equal((3, "Hé"), (back.ID, back.Value));
@@ -672,6 +673,17 @@ public class TelsaliaTests
         Assert.Equal("Hello", label.text);
         Assert.Equal(Color.green, label.color);
 
+        // Destroyed, the slider and the text no longer follow their events.
+        UnityEngine.Object.Destroy(GameObject.Find("Volume"));
+        UnityEngine.Object.Destroy(label.gameObject);
+        Engine.Step();
+        EventSystem_G<OnSliderValueChanged_Evt>.Instance.RegisterListener(OnChanged);
+        EventSystem_G.FireEvent(new SetSliderValue_Evt("TelsaliaVolume", 2f), false);
+        EventSystem_G<OnSliderValueChanged_Evt>.Instance.UnregisterListener(OnChanged);
+        EventSystem_G.FireEvent(new SetText_Evt("TelsaliaLabel", "Gone"), false);
+        Assert.Equal(new[] { 10f }, changed);
+        Assert.Equal("Hello", label.text);
+
         Assert.False(details.activeSelf);
         Device.Pointer("click", "DetailsButton");
         Assert.True(details.activeSelf);
@@ -759,7 +771,7 @@ public class TelsaliaTests
             logs = new GameObject("Logs").AddComponent<TextMeshProUGUI>();
             Engine.Set(debug, "m_logsTextMeshPro", logs);
             var cursors = new GameObject("Cursors").AddComponent<CursorManager_G>();
-            Engine.Set(cursors, "m_state", CursorState.IDLE);
+            Engine.Set(cursors, "m_state", CursorState.READY);   // not mapped: reported once applied at start
             Engine.Set(cursors, "m_cursors", new List<CursorFeatures> { new CursorFeatures { m_state = CursorState.IDLE } });
         });
         Debug_G.AddLog("TelsaliaNote", "hello", 0.1f);
@@ -772,8 +784,7 @@ public class TelsaliaTests
         Assert.DoesNotContain("hello", logs.text);
         Assert.Equal("16.7 ms (60 fps)", fps.text);
 
-        Assert.Equal(0, Engine.ErrorCount);
-        EventSystem_G.FireEvent(new ChangeCursorState_Event(CursorState.READY));
+        Assert.Equal(1, Engine.ErrorCount);
         EventSystem_G.FireEvent(new ChangeCursorState_Event(CursorState.READY));
         Assert.Equal(1, Engine.ErrorCount);
         EventSystem_G.FireEvent(new ChangeCursorState_Event(CursorState.INVALID));

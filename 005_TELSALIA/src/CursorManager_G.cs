@@ -15,9 +15,16 @@ namespace TELSALIA
         void Awake()
         {
             Singleton_G<EventSystem_G<ChangeCursorState_Event>>.Instance.RegisterListener(ChangeCursorState);
-            // Fires the serialized start state, but the handler returns early because it equals
-            // m_state, so no cursor is set here.
-            EventSystem_G.FireEvent(new ChangeCursorState_Event(m_state));
+            // Fires the serialized start state; m_state is cleared first, so the handler does not
+            // take it for the current state and sets its cursor.
+            CursorState startState = m_state;
+            m_state = CursorState.INVALID;
+            EventSystem_G.FireEvent(new ChangeCursorState_Event(startState));
+        }
+
+        void OnDestroy()
+        {
+            Singleton_G<EventSystem_G<ChangeCursorState_Event>>.Instance.UnregisterListener(ChangeCursorState);
         }
 
         private void ChangeCursorState(ChangeCursorState_Event _changeCursorState)

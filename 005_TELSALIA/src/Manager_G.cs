@@ -32,8 +32,7 @@ namespace TELSALIA
 
         private void OnButtonStartDown(CombinationData_G _data)
         {
-            // Each press starts a new coroutine; a press while the panel is open starts a second
-            // wait on the same answer flags.
+            // Each press starts a new coroutine; one started while the panel is open ends at once.
             StartCoroutine(ConfirmationPanel(m_confirmPanel, PositiveAnswer, NegativeAnswer, true));
         }
 
@@ -41,6 +40,12 @@ namespace TELSALIA
         {
             // With the panel disabled nothing is paused or shown.
             if (!m_allowConfirmPanel)
+            {
+                yield break;
+            }
+
+            // An open panel already has its wait on the answer flags.
+            if (panelGameobject.activeSelf)
             {
                 yield break;
             }

@@ -90,8 +90,8 @@ namespace TELSALIA.Database
             {
                 FileInfo fileInfo = new FileInfo(absoluteFilePath);
 
-                // A missing file is skipped without error, whatever _optional is.
-                if (fileInfo.Exists)
+                // A missing optional file is skipped; a missing required one throws on reading.
+                if (fileInfo.Exists || !_optional)
                 {
                     yield return _databaseReader.ReadFile(fileInfo);
                 }

@@ -52,8 +52,9 @@ namespace TELSALIA.Database
         {
             FileInfo fileInfo = new FileInfo(Path.Combine(Utils_G.GetFolderLocationPath(_folderLocation), _folderLocation == FolderLocation.PERSISTENT_DATA ? DATABASES_FOLDER : string.Empty, _relativeFilePath));
 
-            // A missing file gives an empty database, whatever _optional is.
-            if (!fileInfo.Exists)
+            // A missing optional file gives an empty database; a missing required one throws on
+            // loading.
+            if (!fileInfo.Exists && _optional)
             {
                 return new DatabaseType();
             }

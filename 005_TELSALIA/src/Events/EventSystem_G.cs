@@ -175,10 +175,14 @@ namespace TELSALIA.Events
         #region Comparison
 
         /// <summary>
-        /// Matches on animation name only; the animator is ignored.
+        /// Matches on animation name only; the animator is ignored. Null equals only null.
         /// </summary>
         public static bool operator ==(AnimationEnd_Evt _left, AnimationEnd_Evt _right)
         {
+            if (_left is null || _right is null)
+            {
+                return _left is null && _right is null;
+            }
             return _left.AnimationName == _right.AnimationName;
         }
 

@@ -80,9 +80,9 @@ namespace TELSALIA.Input
                 case InputStatus_G.NONE: break;
                 case InputStatus_G.START: SetEndStatus(); break;
                 case InputStatus_G.PROCESS: SetSafeEndStatus(); break;
-                // Two END readings in a row are treated as impossible because the first END sets
-                // the state to END and the next frame should read NONE.
-                case InputStatus_G.END: throw new ShouldNotHappenedException(this);
+                // A press refused by AllowToStart leaves the state at END, so its release reads
+                // END again: nothing has started, so nothing ends.
+                case InputStatus_G.END: break;
                 default: break;
             }
         }

@@ -162,13 +162,16 @@ namespace TELSALIA.Input
 
         /// <summary>
         /// Fires start, then process, then end callbacks; each one only when its state's status
-        /// matches this frame and AllowToAction accepts the data.
+        /// matches this frame and AllowToAction accepts the data. A callback may register or
+        /// unregister combinations or stop listening, so each loop runs on a copy and skips the
+        /// combinations gone meanwhile.
         /// </summary>
         private void FireCombinaisonEvents()
         {
-            foreach (var startPair in OnStartCombinaisons)
+            foreach (var startPair in OnStartCombinaisons.ToList())
             {
-                var startState = CombinaisonStates[startPair.Key];
+                if (!CombinaisonStates.TryGetValue(startPair.Key, out var startState))
+                    continue;
                 if (startState.InputStatus != InputStatus_G.START)
                     continue;
 
@@ -177,9 +180,10 @@ namespace TELSALIA.Input
                     startPair.Value?.Invoke(startData);
             }
 
-            foreach (var processPair in OnProcessCombinaisons)
+            foreach (var processPair in OnProcessCombinaisons.ToList())
             {
-                var processState = CombinaisonStates[processPair.Key];
+                if (!CombinaisonStates.TryGetValue(processPair.Key, out var processState))
+                    continue;
                 if (processState.InputStatus != InputStatus_G.PROCESS)
                     continue;
 
@@ -188,9 +192,10 @@ namespace TELSALIA.Input
                     processPair.Value?.Invoke(processData);
             }
 
-            foreach (var endPair in OnEndCombinaisons)
+            foreach (var endPair in OnEndCombinaisons.ToList())
             {
-                var endState = CombinaisonStates[endPair.Key];
+                if (!CombinaisonStates.TryGetValue(endPair.Key, out var endState))
+                    continue;
                 if (endState.InputStatus != InputStatus_G.END)
                     continue;
 
@@ -345,9 +350,11 @@ namespace TELSALIA.Input
         }
         private void UnregisterFromDict(List<Enum> _inputCombinaison, Action<CombinationData_G> _action, Dictionary<Combination_G, Action<CombinationData_G>> _dict)
         {
-            // Additional data is left empty because equality and hashing of Combination_G look
-            // only at the ordered input list.
-            var combination = new Combination_G(_inputCombinaison, new HashSet<Enum>());
+            // Equality and hashing of Combination_G look only at the ordered input list, so the key
+            // registered in this dictionary is found from it; it holds the additional inputs to
+            // unregister.
+            var lookup = new Combination_G(_inputCombinaison, new HashSet<Enum>());
+            var combination = _dict.Keys.FirstOrDefault(lookup.Equals) ?? lookup;
             UnregisterCombinaisonInDictionary(combination, _action, _dict);
             UnregisterCombinaison(combination);
         }

@@ -25,6 +25,11 @@ namespace TELSALIA.UI
             EventSystem_G<SetSliderValue_Evt>.Instance.RegisterListener(SetSliderValue_Rcv);
         }
 
+        private void OnDestroy()
+        {
+            EventSystem_G<SetSliderValue_Evt>.Instance.UnregisterListener(SetSliderValue_Rcv);
+        }
+
         /// <summary>
         /// The change listener is added only in Start, so value changes made before then fire no
         /// OnSliderValueChanged_Evt.

@@ -40,6 +40,11 @@ namespace TELSALIA.UI
             EventSystem_G<SetText_Evt>.Instance.RegisterListener(SetText_Rcv);
         }
 
+        private void OnDestroy()
+        {
+            EventSystem_G<SetText_Evt>.Instance.UnregisterListener(SetText_Rcv);
+        }
+
         // Events
 
         private void SetText_Rcv(SetText_Evt _event)

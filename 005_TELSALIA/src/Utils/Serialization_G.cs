@@ -71,9 +71,8 @@ namespace TELSALIA.Utils
         public static T DeserializeFromFileStream<T>(FileInfo _fileInfo)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
-            // Opens the file for reading and writing with no sharing; a missing file throws
-            // FileNotFoundException.
-            using (FileStream fileStream = new FileStream(_fileInfo.FullName, FileMode.Open))
+            // Opens the file for reading only; a missing file throws FileNotFoundException.
+            using (FileStream fileStream = new FileStream(_fileInfo.FullName, FileMode.Open, FileAccess.Read))
             using (XmlReader xmlReader = XmlReader.Create(fileStream, CreateReaderSettings()))
             {
                 return (T)serializer.Deserialize(xmlReader);

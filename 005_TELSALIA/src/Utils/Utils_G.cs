@@ -47,8 +47,8 @@ namespace TELSALIA.Utils
         /// </summary>
         public static IEnumerator WebRequestAsync(string _url)
         {
-            // The request is not disposed here, so its lifetime is left to the runtime.
-            UnityWebRequest webRequest = UnityWebRequest.Get(_url);
+            // Disposed when the coroutine ends, whether it succeeds or fails.
+            using UnityWebRequest webRequest = UnityWebRequest.Get(_url);
 
             webRequest.SendWebRequest();
             // Polls once per frame until the request completes, so the caller's coroutine is
@@ -123,10 +123,9 @@ namespace TELSALIA.Utils
         // PERFORMANCE
         public static bool NeedSkipFrame(ref float _time)
         {
-            // Returns false in both branches, so callers never skip; only the stored timestamp is
-            // refreshed once a frame interval has passed.
+            // Skips until a frame interval has passed, then refreshes the stored timestamp.
             if (Time.realtimeSinceStartup - _time < 1.0f / Utils_G.FPS)
-                return false;
+                return true;
 
             _time = Time.realtimeSinceStartup;
             return false;
@@ -341,10 +340,9 @@ namespace TELSALIA.Utils
         public static bool IsEven(this float _value) => _value % 2 == 0;
 
         /// <summary>
-        /// A negative odd int gives a remainder of −1 here, so this returns false for values like
-        /// −3.
+        /// A negative odd int gives a remainder of −1, so any non-zero remainder is odd.
         /// </summary>
-        public static bool IsOdd(this int _value) => _value % 2 == 1;
+        public static bool IsOdd(this int _value) => _value % 2 != 0;
 
         /// <summary>
         /// Returns a double so larger results fit; above 170 the result becomes infinity. Zero or

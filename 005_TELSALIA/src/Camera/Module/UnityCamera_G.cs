@@ -83,13 +83,18 @@ namespace TELSALIA.Camera.Module
             InputStateController.RegisterOnProcess(Input.MouseInput_G.MOUSE_BUTTON_RIGHT, CanSimpleRightMouseButtonProcess, SimpleRightMouseButtonProcess, new HashSet<Enum>() { Input.MouseInput_G.MOUSE_DELTA_POSITION });
             InputStateController.RegisterOnEnd(Input.MouseInput_G.MOUSE_BUTTON_RIGHT, UnlockRightMouseButton);
 
-            // Shift plus right button orbits around the target, while the plain right button
+            // Either shift plus right button orbits around the target, while the plain right button
             // rotates the camera in place; HasShift picks between them.
             List<Enum> combinedRightMouseButton = new List<Enum>() { KeyCode.LeftShift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
             
             InputStateController.RegisterOnStart(combinedRightMouseButton, CanShiftRightMouseButtonStart, LockRightMouseButton);
             InputStateController.RegisterOnProcess(combinedRightMouseButton, CanShiftRightMouseButtonProcess, ShiftRightMouseButtonProcess, new HashSet<Enum>() { Input.MouseInput_G.MOUSE_DELTA_POSITION });
             InputStateController.RegisterOnEnd(combinedRightMouseButton, UnlockRightMouseButton);
+
+            List<Enum> combinedRightShiftMouseButton = new List<Enum>() { KeyCode.RightShift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
+            InputStateController.RegisterOnStart(combinedRightShiftMouseButton, CanShiftRightMouseButtonStart, LockRightMouseButton);
+            InputStateController.RegisterOnProcess(combinedRightShiftMouseButton, CanShiftRightMouseButtonProcess, ShiftRightMouseButtonProcess, new HashSet<Enum>() { Input.MouseInput_G.MOUSE_DELTA_POSITION });
+            InputStateController.RegisterOnEnd(combinedRightShiftMouseButton, UnlockRightMouseButton);
 
             // Here the action is passed before the condition, unlike the other registrations.
             InputStateController.RegisterOnProcess(Input.MouseInput_G.MOUSE_WHEEL, UpdateWheelScroll, CanUpdateWheelScroll);
@@ -125,6 +130,11 @@ namespace TELSALIA.Camera.Module
             InputStateController.UnregisterOnStart(combinedRightMouseButton, LockRightMouseButton);
             InputStateController.UnregisterOnProcess(combinedRightMouseButton, ShiftRightMouseButtonProcess);
             InputStateController.UnregisterOnEnd(combinedRightMouseButton, UnlockRightMouseButton);
+
+            List<Enum> combinedRightShiftMouseButton = new List<Enum>() { KeyCode.RightShift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
+            InputStateController.UnregisterOnStart(combinedRightShiftMouseButton, LockRightMouseButton);
+            InputStateController.UnregisterOnProcess(combinedRightShiftMouseButton, ShiftRightMouseButtonProcess);
+            InputStateController.UnregisterOnEnd(combinedRightShiftMouseButton, UnlockRightMouseButton);
         }
 
         protected override void StartCamera()
