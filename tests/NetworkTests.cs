@@ -41,7 +41,7 @@ public class NetworkTests
     public void ServerGivesIdsInOrderRelaysMessagesAndBothSidesSeeDisconnects() => WithOutput(printed =>
     {
         ServerConnection_G server = null;
-        Client a = null, b = null;
+        Client a = null, b = null, c = null;
         Engine.BuildScene("Network", () =>
         {
             var network = new GameObject("Network");
@@ -49,6 +49,7 @@ public class NetworkTests
             server = network.AddComponent<ServerConnection_G>();
             a = network.AddComponent<Client>();
             b = network.AddComponent<Client>();
+            c = network.AddComponent<Client>();
         });
         server.StartServer();
         a.ConnectClient();
@@ -67,6 +68,23 @@ public class NetworkTests
         a.SendNetworkData("TARGET_ALL_CLIENTS", "SUBJECT_MESSAGE", ("DATA_MESSAGE", "after"));
         Until(() => a.Received.Contains("after"), "the message after");
         Assert.DoesNotContain("to others", a.Received);
+
+        // Back to back, one longer than a read and not in ASCII; a message to no client is dropped.
+        string longMessage = new string('é', 30000);
+        a.SendNetworkData("SERVER_ID", "SUBJECT_MESSAGE", ("DATA_MESSAGE", longMessage));
+        a.SendNetworkData("SERVER_ID", "SUBJECT_MESSAGE", ("DATA_MESSAGE", "right after"));
+        Until(() => printed().Contains("[SERVER] Message: right after"), "the message right after");
+        Assert.Contains($"[SERVER] Message: {longMessage}", printed());
+        a.SendNetworkData("999", "SUBJECT_MESSAGE", ("DATA_MESSAGE", "to nobody"));
+        a.SendNetworkData("SERVER_ID", "SUBJECT_MESSAGE", ("DATA_MESSAGE", "still heard"));
+        Until(() => printed().Contains("[SERVER] Message: still heard"), "the message after one to nobody");
+
+        // A client gone without a goodbye is let go by the server.
+        c.ConnectClient();
+        Until(() => c.ID != null, "c's ID");
+        string cID = c.ID;
+        Engine.Get<TcpConnection_G>(c, "<TcpConnection>k__BackingField").Disconnect();
+        Until(() => printed().Contains($"[SERVER] Connection closed with client {cID}"), "the server seeing c gone");
 
         string bID = b.ID;
         b.DisconnectClient(false);
@@ -142,6 +160,16 @@ public class NetworkTests
                 Assert.False(API_Network.Server.IsLocallyRunning());
                 Device.Pointer("click", "Join");
                 Until(() => ConnectedText() == "JOINING GAME", "the joining text");
+
+                // The other server closes the connection: the client sees it closed. The discovery's
+                // pings connect too; the client's connection is the one that asks for an ID.
+                Until(() => API_Network.CurrentClientConnection.IsConnected(), "the client connected");
+                while (true)
+                {
+                    using TcpClient accepted = other.AcceptTcpClient();
+                    if (accepted.GetStream().Read(new byte[4096]) > 0) break;
+                }
+                Until(() => !API_Network.CurrentClientConnection.IsConnected(), "the client seeing the server gone");
             });
         }
         finally

@@ -15,6 +15,8 @@ namespace TELSALIA.Network
         TcpListener Server { get; set; }
         Dictionary<TcpConnection_G, float> PendingConnections { get; } = new();
         Dictionary<string, TcpConnection_G> TcpConnections { get; } = new();
+        // Socket callbacks run on worker threads: the connection lists are used under this lock.
+        object ConnectionsLock { get; } = new();
 
         const float CONNECTION_TIMEOUT = 5;
 
@@ -35,20 +37,28 @@ namespace TELSALIA.Network
         }
         void Update()
         {
-            foreach(TcpConnection_G tcpConnection in new List<TcpConnection_G>(PendingConnections.Keys))
+            lock(ConnectionsLock)
             {
-                if(PendingConnections[tcpConnection] == 0)
+                // A client whose socket the other side has closed is let go.
+                foreach(string id in new List<string>(TcpConnections.Keys))
                 {
-                    PendingConnections[tcpConnection] = Time.time;
-                    continue;
+                    if(!TcpConnections[id].IsConnected) DisconnectClient(id, true);
                 }
-
-                if(CONNECTION_TIMEOUT < Time.time - PendingConnections[tcpConnection])
+                foreach(TcpConnection_G tcpConnection in new List<TcpConnection_G>(PendingConnections.Keys))
                 {
-                    if(m_isDebug) Debug.Log($"[SERVER] Timeout: disconnect TcpClient");
-                    tcpConnection.Disconnect();
-                    PendingConnections.Remove(tcpConnection);
-                    continue;
+                    if(PendingConnections[tcpConnection] == 0)
+                    {
+                        PendingConnections[tcpConnection] = Time.time;
+                        continue;
+                    }
+
+                    if(CONNECTION_TIMEOUT < Time.time - PendingConnections[tcpConnection])
+                    {
+                        if(m_isDebug) Debug.Log($"[SERVER] Timeout: disconnect TcpClient");
+                        tcpConnection.Disconnect();
+                        PendingConnections.Remove(tcpConnection);
+                        continue;
+                    }
                 }
             }
         }
@@ -67,11 +77,16 @@ namespace TELSALIA.Network
         public void StopServer()
         {
             if(m_isDebug) Debug.Log($"[SERVER] Stop server");
-            foreach(string id in new List<string>(TcpConnections.Keys))
+            lock(ConnectionsLock)
             {
-                DisconnectClient(id, false);
+                foreach(string id in new List<string>(TcpConnections.Keys))
+                {
+                    DisconnectClient(id, false);
+                }
+                TcpConnections.Clear();
+                foreach(TcpConnection_G tcpConnection in PendingConnections.Keys) tcpConnection.Disconnect();
+                PendingConnections.Clear();
             }
-            TcpConnections.Clear();
             TcpListener server = Server;
             Server = null; // Before Stop, so the accept callback sees the server gone
             server.Stop();
@@ -93,22 +108,30 @@ namespace TELSALIA.Network
         }
         public void SendMessageToAllClients(string _sourceID, string _subject, List<(string, object)> _data = null)
         {
-            SendMessageToClients(_sourceID, new(TcpConnections.Keys), _subject, _data);
+            lock(ConnectionsLock) SendMessageToClients(_sourceID, new(TcpConnections.Keys), _subject, _data);
         }
         public void SendMessageToClients(string _sourceID, HashSet<string> _targetIDs, string _subject, List<(string, object)> _data = null)
         {
-            foreach(string targetID in _targetIDs)
+            lock(ConnectionsLock)
             {
-                NetworkData networkData = new()
+                foreach(string targetID in _targetIDs)
                 {
-                    SourceID = _sourceID,
-                    TargetID = targetID,
-                    Subject = _subject,
-                    Data = _data
-                };
-                if(m_isDebug) Debug.Log($"[SERVER] Send message: {networkData}");
-                TcpConnections[targetID].SendMessage(networkData);
-                Debug_G.PrintSuccess($"[SERVER] Message sent: {networkData}");
+                    if(!TcpConnections.TryGetValue(targetID ?? string.Empty, out TcpConnection_G tcpConnection))
+                    {
+                        Debug.LogWarning($"[SERVER] No client {targetID}: message {_subject} not sent");
+                        continue;
+                    }
+                    NetworkData networkData = new()
+                    {
+                        SourceID = _sourceID,
+                        TargetID = targetID,
+                        Subject = _subject,
+                        Data = _data
+                    };
+                    if(m_isDebug) Debug.Log($"[SERVER] Send message: {networkData}");
+                    tcpConnection.SendMessage(networkData);
+                    Debug_G.PrintSuccess($"[SERVER] Message sent: {networkData}");
+                }
             }
         }
         #endregion
@@ -138,7 +161,7 @@ namespace TELSALIA.Network
             {
                 TcpConnection_G tcpConnection = new();
                 tcpConnection.OnMessageReceived += OnMessageReceived;
-                PendingConnections.Add(tcpConnection, 0);
+                lock(ConnectionsLock) PendingConnections.Add(tcpConnection, 0);
                 tcpConnection.Connect(tcpClient);
                 if(m_isDebug) Debug.Log($"[SERVER] New client connected");
             }
@@ -151,15 +174,18 @@ namespace TELSALIA.Network
         }
         void OnMessageReceived(TcpConnection_G _sender, NetworkData _networkData)
         {
-            _networkData.SourceID = _sender.ID;
-            if(m_isDebug) Debug.Log($"[SERVER] Message received : {_networkData}");
-            if(_networkData.TargetID == "SERVER_ID")
+            lock(ConnectionsLock)
             {
-                OnMessageReceivedForServer(_sender, _networkData);
-            }
-            else
-            {
-                OnMessageReceivedForClients(_networkData);
+                _networkData.SourceID = _sender.ID;
+                if(m_isDebug) Debug.Log($"[SERVER] Message received : {_networkData}");
+                if(_networkData.TargetID == "SERVER_ID")
+                {
+                    OnMessageReceivedForServer(_sender, _networkData);
+                }
+                else
+                {
+                    OnMessageReceivedForClients(_networkData);
+                }
             }
         }
         void OnMessageReceivedForServer(TcpConnection_G _sender, NetworkData _networkData)

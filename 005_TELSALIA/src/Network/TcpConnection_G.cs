@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using TELSALIA.Utils;
@@ -20,6 +21,10 @@ namespace TELSALIA.Network
         public bool IsConnected => TcpClient != null && TcpClient.Connected;
         public bool IsListening { get; private set; } = false;
         byte[] Buffer { get; set; } = new byte[BUFFER_SIZE];
+        // Each message ends with a zero byte, which UTF-8 XML text never holds; a read may bring
+        // several messages or part of one, so the bytes wait here until their end has come.
+        const byte MESSAGE_END = 0;
+        List<byte> Received { get; } = new();
 
         public Action<TcpConnection_G, NetworkData> OnMessageReceived;
         //----------------
@@ -37,15 +42,16 @@ namespace TELSALIA.Network
         #region Connection
         public async Task<bool> ConnectAsync(string IpAddress, int Port)
         {
+            TcpClient tcpClient = new();
             try
             {
-                TcpClient tcpClient = new();
                 await tcpClient.ConnectAsync(IpAddress, Port);
                 Connect(tcpClient);
                 return true;
             }
             catch(SocketException)
             {
+                tcpClient.Dispose();
                 Debug.LogWarning("Failed to connect");
                 return false;
             }
@@ -97,19 +103,28 @@ namespace TELSALIA.Network
 
             int readLength = NetworkStream.EndRead(_result);
             IsListening = false;
-            if(readLength == 0) return; // The peer has closed the connection
+            if(readLength == 0) // The peer has closed the connection
+            {
+                Disconnect();
+                return;
+            }
 
-            string serializedObject = System.Text.Encoding.ASCII.GetString(Buffer, 0, readLength);
-            var networkData = Serialization_G.DeserializeObject<NetworkData>(serializedObject);
-            Debug.Log($"On message received: {networkData.Subject}");
-            OnMessageReceived?.Invoke(this, networkData);
+            Received.AddRange(new ArraySegment<byte>(Buffer, 0, readLength));
+            for(int end = Received.IndexOf(MESSAGE_END); end >= 0 && IsConnected; end = Received.IndexOf(MESSAGE_END))
+            {
+                string serializedObject = System.Text.Encoding.UTF8.GetString(Received.GetRange(0, end).ToArray());
+                Received.RemoveRange(0, end + 1);
+                var networkData = Serialization_G.DeserializeObject<NetworkData>(serializedObject);
+                Debug.Log($"On message received: {networkData.Subject}");
+                OnMessageReceived?.Invoke(this, networkData);
+            }
 
             if(IsConnected) StartListening();
         }
         public void SendMessage(NetworkData _networkData)
         {
             string serializeObject = Serialization_G.SerializeObject(_networkData);
-            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(serializeObject);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(serializeObject + (char)MESSAGE_END);
             NetworkStream.Write(bytes, 0, bytes.Length);
         }
         #endregion
