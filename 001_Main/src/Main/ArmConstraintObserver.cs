@@ -44,7 +44,8 @@ namespace Main
 
         void Update()
         {
-            // A collider destroyed or disabled inside the trigger sends no exit, so it is dropped here.
+            // A collider destroyed or disabled inside the trigger sends no exit, so it is dropped
+            // here.
             CurrentObservations.RemoveWhere(_collider => _collider == null || !_collider.enabled || !_collider.gameObject.activeInHierarchy);
             UpdateArm(m_playerLeftArm);
             UpdateArm(m_playerRightArm);

@@ -60,6 +60,7 @@ namespace TELSALIA.Network
         {
             TcpClient = _tcpClient;
             NetworkStream = TcpClient.GetStream();
+            Received.Clear(); // A part of a message left by an earlier connection is dropped
             StartListening();
         }
         #endregion
