@@ -14,7 +14,7 @@ using UnityEngine.Animations.Rigging;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>001_Main: the hub, Scene_main, played as Project MAIN.</summary>
+/// <summary>Main: the hub, Scene_main, played as Project MAIN.</summary>
 public class HubTests
 {
     /// <summary>The bootstrap's services, then the hub started as FlowGlobal starts it.</summary>
