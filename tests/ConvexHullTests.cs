@@ -13,7 +13,7 @@ using TELSALIA.Service;
 using UnityEngine;
 using Xunit;
 
-/// <summary>002_ConvexHull: the hull built by the flow, the cloud's generators, the mesh and the camera.</summary>
+/// <summary>ConvexHull: the hull built by the flow, the cloud's generators, the mesh and the camera.</summary>
 public class ConvexHullTests
 {
     /// <summary>Known positions, made by the scene's own CloudController.</summary>
