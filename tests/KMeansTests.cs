@@ -10,7 +10,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>003_KMeans: Scene_kmeans started as the flow starts it (StartProject_Evt), explanations skipped.</summary>
+/// <summary>KMeans: Scene_kmeans started as the flow starts it (StartProject_Evt), explanations skipped.</summary>
 public class KMeansTests
 {
     static FlowManager Flow => Object.FindObjectOfType<FlowManager>();
