@@ -9,7 +9,7 @@ using TELSALIA.Utils;
 using UnityEngine;
 using Xunit;
 
-/// <summary>006_Knee: the bar of view buttons in Scene_knee, by pointer and by keyboard.</summary>
+/// <summary>Knee: the bar of view buttons in Scene_knee, by pointer and by keyboard.</summary>
 public class KneeTests
 {
     /// <summary>The bootstrap's input and coroutine services, then the Knee scene, one frame on.</summary>
