@@ -8,7 +8,7 @@ using TELSALIA.Service;
 using UnityEngine;
 using Xunit;
 
-/// <summary>007_Portal: crossing faces keeps the pose, hidden previews, their return, captures per world.</summary>
+/// <summary>Portal: crossing faces keeps the pose, hidden previews, their return, captures per world.</summary>
 public class PortalTests
 {
     static PlayerController Player => Services_G.Get<IPlayerController>().Instance;
