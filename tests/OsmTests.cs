@@ -8,7 +8,7 @@ using TELSALIA.Events;
 using UnityEngine;
 using Xunit;
 
-/// <summary>008_OSM: the parser on small exports, Location's bounds, and the Node marker.</summary>
+/// <summary>OSM: the parser on small exports, Location's bounds, and the Node marker.</summary>
 public class OsmTests
 {
     static readonly OSM.Bounds Area = new OSM.Bounds { minLat = 0f, maxLat = 1f, minLong = 0f, maxLong = 1f };
