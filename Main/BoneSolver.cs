@@ -20,7 +20,7 @@ namespace Main
         public Transform m_target         = default;
         public Transform m_originRaycast  = default;
 
-        private Vector3 InitialTargetToJoinPosition { get; set; } = Vector3.zero;
+        private Vector3 InitialTargetToJointPosition { get; set; } = Vector3.zero;
         private Vector3 m_positionRef = Vector3.zero;
 
         private Quaternion InitialTargetLocalRotation { get; set; } = Quaternion.identity;
@@ -32,7 +32,7 @@ namespace Main
         /// </summary>
         public void Initialize()
         {
-            InitialTargetToJoinPosition = m_joint.InverseTransformPoint(m_target.position);
+            InitialTargetToJointPosition = m_joint.InverseTransformPoint(m_target.position);
             InitialTargetLocalRotation = Quaternion.Inverse(m_joint.rotation) * m_target.rotation;
         }
 
@@ -85,7 +85,7 @@ namespace Main
         {
             // Shares the position velocity with PlaceBone, so moving between placing and resetting
             // has no sudden change in speed.
-            m_target.position = Vector3.SmoothDamp(m_target.position, m_joint.TransformPoint(InitialTargetToJoinPosition), ref m_positionRef, _boneParams.m_positionResetSmooth);
+            m_target.position = Vector3.SmoothDamp(m_target.position, m_joint.TransformPoint(InitialTargetToJointPosition), ref m_positionRef, _boneParams.m_positionResetSmooth);
             m_target.rotation = Quaternion.Slerp(m_target.rotation, m_joint.rotation * InitialTargetLocalRotation, _boneParams.m_rotationLerp);
 
             m_rig.data.targetPositionWeight = Mathf.SmoothDamp(m_rig.data.targetPositionWeight, 0f, ref m_weightPositionRef, _boneParams.m_positionWeightSmooth);
