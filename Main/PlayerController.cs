@@ -67,7 +67,7 @@ namespace Main
         private void OnUpEnd(CombinationData_G _data) => Directions -= Vector2.up;
         private void OnDownEnd(CombinationData_G _data) => Directions -= Vector2.down;
 
-        private void OnSpaceDown(CombinationData_G _obj)
+        private void OnSpaceDown(CombinationData_G _data)
         {
             m_rigidbody.AddForce(Vector3.up * m_playerParams.m_jumpImpulseFactor, ForceMode.Impulse);
         }
