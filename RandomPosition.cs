@@ -4,11 +4,11 @@ internal sealed class RandomPosition : MonoBehaviour
 {
     private Vector3 position;
 
-    private float randomX;
-    private float randomX2;
+    private float frequencyX;
+    private float radiusX;
 
-    private float randomZ;
-    private float randomZ2;
+    private float frequencyZ;
+    private float radiusZ;
 
     #region MONO BEHAVIOUR
 
@@ -16,10 +16,10 @@ internal sealed class RandomPosition : MonoBehaviour
     {
         // X and Z get separate frequencies and radii, which gives a drifting ellipse path rather
         // than a circle.
-        randomX = Random.Range(0.5f, 2f);
-        randomX2 = Random.Range(1f, 2f);
-        randomZ = Random.Range(0.5f, 2f);
-        randomZ2 = Random.Range(1f, 2f);
+        frequencyX = Random.Range(0.5f, 2f);
+        radiusX = Random.Range(1f, 2f);
+        frequencyZ = Random.Range(0.5f, 2f);
+        radiusZ = Random.Range(1f, 2f);
         position = transform.position;
     }
 
@@ -29,7 +29,7 @@ internal sealed class RandomPosition : MonoBehaviour
     private void Update()
     {
         // Position in circle
-        transform.position = position + new Vector3(Mathf.Cos(Time.time * randomX) * randomX2, 0, Mathf.Sin(Time.time * randomZ) * randomZ2);
+        transform.position = position + new Vector3(Mathf.Cos(Time.time * frequencyX) * radiusX, 0, Mathf.Sin(Time.time * frequencyZ) * radiusZ);
     }
 
     #endregion.
