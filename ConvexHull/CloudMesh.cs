@@ -22,7 +22,7 @@ namespace ConvexHull {
 
 		public List<Type> Dependencies { get; } = new List<Type>();
 
-		Mesh HexMesh { get; set; } = null;
+		Mesh HullMesh { get; set; } = null;
 
 		List<Vector3> Vertices { get; set; } = new List<Vector3>();
 
@@ -41,8 +41,8 @@ namespace ConvexHull {
 		#region Monobehaviour Callbacks
 		void Awake() {
 			DrawMeshCoroutine = new Coroutine_G(DrawMeshAsync);
-			HexMesh = new Mesh();
-			m_meshFilter.mesh = HexMesh;
+			HullMesh = new Mesh();
+			m_meshFilter.mesh = HullMesh;
 			Services_G.Add<ICloudMesh>(this);
 		}
 
@@ -85,19 +85,19 @@ namespace ConvexHull {
 		}
 
 		void ClearMesh() {
-			HexMesh.Clear();
+			HullMesh.Clear();
 			Vertices.Clear();
 			Triangles.Clear();
 			Colors.Clear();
 		}
 
 		void ApplyMesh() {
-			HexMesh.SetVertices(Vertices);
-			HexMesh.SetTriangles(Triangles, 0);
+			HullMesh.SetVertices(Vertices);
+			HullMesh.SetTriangles(Triangles, 0);
 			// Colors must line up one-to-one with Vertices, which AddTriangleColor keeps by adding
 			// three per face in the same order.
-			HexMesh.SetColors(Colors.ToArray());
-			HexMesh.RecalculateNormals();
+			HullMesh.SetColors(Colors.ToArray());
+			HullMesh.RecalculateNormals();
 		}
 
 		/// <summary>

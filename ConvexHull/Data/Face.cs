@@ -82,22 +82,21 @@ namespace ConvexHull.Data {
 		/// negative behind, zero on the plane.
 		/// </summary>
 		public float GetDistanceFromPoint(Point _point) {
-			Vector3 t_p = _point - PointA;
-			return Vector3.Dot(Normal, t_p);
+			return Vector3.Dot(Normal, _point - PointA);
 		}
 
 		#endregion
 
 		#region Operators
 
-		public static bool operator ==(Face _a1, Face _a2) {
-			if (ReferenceEquals(_a1, null))
-				return ReferenceEquals(_a2, null);
+		public static bool operator ==(Face _left, Face _right) {
+			if (ReferenceEquals(_left, null))
+				return ReferenceEquals(_right, null);
 
-			return _a1.Equals(_a2);
+			return _left.Equals(_right);
 		}
 
-		public static bool operator !=(Face _a1, Face _a2) => !(_a1 == _a2);
+		public static bool operator !=(Face _left, Face _right) => !(_left == _right);
 		#endregion
 
 		#region Base methods
