@@ -259,9 +259,9 @@ namespace KMeans
                 // has them move all the time.
                 if (this.m_inputListener.AlgorithmSpeed != AlgorithmSpeed.CONTINUOUS)
                 {
-                    foreach (var t in Barycenters)
+                    foreach (var barycenter in Barycenters)
                     {
-                        t.StartMoveCoroutine();
+                        barycenter.StartMoveCoroutine();
                     }
                     // The next assignment waits until every centroid has reached its group centre.
                     yield return new WaitWhile(() => Barycenters.Exists(_x => _x.IsMoving));

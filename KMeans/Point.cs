@@ -75,13 +75,13 @@ namespace KMeans
                 // target.
                 if (this.m_navMeshAgent.hasPath == false || Vector3.Distance(this.m_navMeshAgent.destination, this.transform.position) < 0.1f)
                 {
-                    var destination = new Vector3(
+                    var randomOffset = new Vector3(
                         Random.Range(-this.m_destinationRange, this.m_destinationRange), 
                         0,
                         Random.Range(-this.m_destinationRange, this.m_destinationRange));
                     // The target is relative to the current position, so with a range of 2 a point
                     // heads at most 2 away on each axis.
-                    this.m_navMeshAgent.destination = this.transform.position + destination;
+                    this.m_navMeshAgent.destination = this.transform.position + randomOffset;
                 }
                 yield return null;
             }
