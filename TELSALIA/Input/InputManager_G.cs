@@ -3,8 +3,6 @@ using TELSALIA.Database;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Keycode = UnityEngine.KeyCode;
-
 namespace TELSALIA.Input
 {
     public class InputManager_G : MonoBehaviour

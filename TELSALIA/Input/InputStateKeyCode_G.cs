@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Keycode = UnityEngine.KeyCode;
 using ContextDict = System.Collections.Generic.Dictionary<string, object>;
 
 namespace TELSALIA.Input
@@ -9,9 +8,9 @@ namespace TELSALIA.Input
     /// Tracks one keyboard key: starts on key down, ends on key up, and its value is whether the
     /// key is held.
     /// </summary>
-    public class InputStateKeyCode_G : InputState_G<Keycode>
+    public class InputStateKeyCode_G : InputState_G<KeyCode>
     {
-        public InputStateKeyCode_G(Keycode _keyCode)
+        public InputStateKeyCode_G(KeyCode _keyCode)
         {
             Input = _keyCode;
         }
