@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using ContextDict = System.Collections.Generic.Dictionary<string, object>;
+using System.Collections.Generic;
 
 namespace TELSALIA.Input
 {
@@ -19,11 +19,11 @@ namespace TELSALIA.Input
         /// A key not held reads as false.
         /// </summary>
         protected override object DefaultValue { get { return false; } }
-        protected override bool CanStart(ContextDict _data)
+        protected override bool CanStart(Dictionary<string, object> _data)
         {
             return Input_G.HasKeyDown(Input);
         }
-        protected override bool CanEnd(ContextDict _data)
+        protected override bool CanEnd(Dictionary<string, object> _data)
         {
             return Input_G.HasKeyUp(Input);
         }
