@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using TELSALIA.API;
 using TELSALIA.InstanceGO.API;
 using System.Linq;
-using DualPair = System.Collections.Generic.KeyValuePair<string, object>;
 
 namespace TELSALIA.Input
 {
@@ -89,14 +88,11 @@ namespace TELSALIA.Input
             var msg = $"---------------- '{ID}' (update) ----------------\n";
             foreach (var (combination, state) in CombinaisonStates)
             {
-                Combination_G _combination = combination;
-                CombinaisonState_G _state = state;
+                data[CombinaisonState_G.KEY_COMBINAISON] = combination;
+                data[CombinaisonState_G.KEY_COMBINAISON_DATA] = API_G.Inputs.GetCombinationData(combination);
 
-                data[CombinaisonState_G.KEY_COMBINAISON] = _combination;
-                data[CombinaisonState_G.KEY_COMBINAISON_DATA] = API_G.Inputs.GetCombinationData(_combination);
-
-                _state.UpdateState(ID, data);
-                msg += $"{_combination}: {_state.InputStatus}\n";
+                state.UpdateState(ID, data);
+                msg += $"{combination}: {state.InputStatus}\n";
                 
             }
 
@@ -114,31 +110,25 @@ namespace TELSALIA.Input
 
             foreach (var (combination, state) in CombinaisonStates)
             {
-                Combination_G _combination = combination;
-                CombinaisonState_G _state = state;
-
                 // NONE and END are already inactive, so only START and PROCESS are ended here.
-                if (_state.InputStatus != InputStatus_G.END && _state.InputStatus != InputStatus_G.NONE)
+                if (state.InputStatus != InputStatus_G.END && state.InputStatus != InputStatus_G.NONE)
                 {
-                    _state.EndState();
-                    GoodToFire.Add(_combination);
+                    state.EndState();
+                    GoodToFire.Add(combination);
                 }
             }
 
 
             foreach (var (combination, action) in OnEndCombinaisons)
             {
-                Combination_G _combination = combination;
-                Action<CombinationData_G> _action = action;
-
                 // Indexing assumes every end-callback key still has a state; UnregisterFromDict
                 // keeps the two in step.
-                if (CombinaisonStates[_combination].InputStatus == InputStatus_G.END)
+                if (CombinaisonStates[combination].InputStatus == InputStatus_G.END)
                 {
-                    var data = API_G.Inputs.GetCombinationData(_combination);
-                    if (CombinaisonStates[_combination].AllowToAction(data) && GoodToFire.Contains(_combination))
+                    var data = API_G.Inputs.GetCombinationData(combination);
+                    if (CombinaisonStates[combination].AllowToAction(data) && GoodToFire.Contains(combination))
                     {
-                        _action?.Invoke(data);
+                        action?.Invoke(data);
                     }
                 }
 
@@ -148,13 +138,10 @@ namespace TELSALIA.Input
 
             foreach (var (combination, state) in CombinaisonStates)
             {
-                Combination_G _combination = combination;
-                CombinaisonState_G _state = state;
-
                 // Every state goes back to its reset value so the next StartListening begins from
                 // scratch instead of resuming a half-finished combination.
-                _state.ResetState();
-                msg += $"{_combination}: {_state.InputStatus}\n";
+                state.ResetState();
+                msg += $"{combination}: {state.InputStatus}\n";
             }
 
             Debug_G.AddLog($"Combinaisons_{ID}", msg, 5);
