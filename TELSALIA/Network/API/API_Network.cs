@@ -41,14 +41,14 @@ namespace TELSALIA.Network.API
         /// </summary>
         void SendNetworkData(
             string _targetID, 
-            string _message, 
+            string _subject, 
             (string, object) _data);
         /// <summary>
         /// The data list is optional; null means the message has no data.
         /// </summary>
         void SendNetworkData(
             string _targetID, 
-            string _message, 
+            string _subject, 
             List<(string, object)> _data = null);
     }
 
