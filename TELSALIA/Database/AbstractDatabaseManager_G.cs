@@ -128,9 +128,9 @@ namespace TELSALIA.Database
             return GetOrAddStringByValue(_value).ID;
         }
 
-        private void AddStringData(StringData_G _value)
+        private void AddStringData(StringData_G _data)
         {
-            Strings.AddData(_value);
+            Strings.AddData(_data);
         }
 
         private StringData_G GetStringDataByID(int _ID)

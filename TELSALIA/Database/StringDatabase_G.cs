@@ -10,20 +10,20 @@ namespace TELSALIA.Database
         /// <summary>
         /// Linear scan returning the first entry with an equal value, or null.
         /// </summary>
-        public bool HasDataByValue(string _value, out StringData_G _ID)
+        public bool HasDataByValue(string _value, out StringData_G _data)
         {
             foreach (int ID in Map.Keys)
             {
-                StringData_G value = Map[ID];
+                StringData_G data = Map[ID];
 
-                if (value.Value == _value)
+                if (data.Value == _value)
                 {
-                    _ID = value;
+                    _data = data;
                     return true;
                 }
             }
 
-            _ID = null;
+            _data = null;
             return false;
         }
 
@@ -32,9 +32,9 @@ namespace TELSALIA.Database
         /// </summary>
         public StringData_G GetDataByValue(string _value)
         {
-            if (HasDataByValue(_value, out StringData_G ID))
+            if (HasDataByValue(_value, out StringData_G data))
             {
-                return ID;
+                return data;
             }
 
             Debug.LogError($"Name {_value} not found in StringDatabase");
