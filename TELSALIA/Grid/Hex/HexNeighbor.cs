@@ -7,7 +7,7 @@ namespace TELSALIA.Grid.Hex
     /// </summary>
     public class HexNeighbor<ValueType>
     {
-        public ValueType[] Neighbors { get; private set; } = new ValueType[6];
+        public ValueType[] Neighbors { get; private set; } = new ValueType[HexMetrics_G.SIDE_NUMBER];
 
         public void SetValue(HexDirection_G _hexDirection, ValueType _value)
         {
