@@ -123,27 +123,27 @@ namespace TELSALIA.Grid.Hex
         public static HashSet<HexCoordinates_G> GetNeighborCoordinates(HexCoordinates_G _center, int _range)
         {
             HashSet<HexCoordinates_G> _resultCoordinates = new HashSet<HexCoordinates_G>();
-            int _cont1 = 0;
+            int _lowerRowIndex = 0;
             // Sweeps rows from z - range up to z, widening the x start by one each row so the
             // hexagon's lower half is covered.
             for (int _z = (_center.z - _range); _z <= (_center.z); _z++)
             {
-                for (int _x = (_center.x - _cont1); _x <= (_center.x) + _range; _x++)
+                for (int _x = (_center.x - _lowerRowIndex); _x <= (_center.x) + _range; _x++)
                 {
                     _resultCoordinates.Add(new HexCoordinates_G(_x, _z));
                 }
-                _cont1++;
+                _lowerRowIndex++;
             }
-            int _cont2 = 0;
+            int _upperRowIndex = 0;
             // Upper half from z + range down to just above z; the centre row is only visited by
             // the first loop.
             for (int _z = (_center.z + _range); _center.z < _z; _z--)
             {
-                for (int _x = _center.x - _range; _x <= (_center.x + _cont2); _x++)
+                for (int _x = _center.x - _range; _x <= (_center.x + _upperRowIndex); _x++)
                 {
                     _resultCoordinates.Add(new HexCoordinates_G(_x, _z));
                 }
-                _cont2++;
+                _upperRowIndex++;
             }
             return _resultCoordinates;
         }
