@@ -561,7 +561,7 @@ namespace TELSALIA.Utils
 
             // Once matched, later events are ignored so a second event cannot reset the flag to
             // false.
-            void Predicate(AnimationEnd_Evt _event)
+            void Listener(AnimationEnd_Evt _event)
             {
                 if (match)
                     return;
@@ -571,7 +571,7 @@ namespace TELSALIA.Utils
 
             // The listener is registered before _beforeWaiting runs, so an animation end raised by
             // that action is not missed.
-            Singleton_G<EventSystem_G<AnimationEnd_Evt>>.Instance.RegisterListener(Predicate);
+            Singleton_G<EventSystem_G<AnimationEnd_Evt>>.Instance.RegisterListener(Listener);
 
             _beforeWaiting?.Invoke();
 
@@ -580,7 +580,7 @@ namespace TELSALIA.Utils
             yield return new WaitUntil(()
                 => match);
 
-            Singleton_G<EventSystem_G<AnimationEnd_Evt>>.Instance.UnregisterListener(Predicate, true);
+            Singleton_G<EventSystem_G<AnimationEnd_Evt>>.Instance.UnregisterListener(Listener, true);
 
         }
 
@@ -592,20 +592,20 @@ namespace TELSALIA.Utils
         {
             bool eventReceived = false;
 
-            void Predicate(EventToWait_Evt _event)
+            void Listener(EventToWait_Evt _event)
             {
                 eventReceived = true;
                 _onEventReceived?.Invoke(_event);
             }
 
-            Singleton_G<EventSystem_G<EventToWait_Evt>>.Instance.RegisterListener(Predicate);
+            Singleton_G<EventSystem_G<EventToWait_Evt>>.Instance.RegisterListener(Listener);
 
             _beforeWaiting?.Invoke();
 
             yield return new WaitUntil(()
                 => eventReceived);
 
-            Singleton_G<EventSystem_G<EventToWait_Evt>>.Instance.UnregisterListener(Predicate, true);
+            Singleton_G<EventSystem_G<EventToWait_Evt>>.Instance.UnregisterListener(Listener, true);
         }
 
         #endregion
