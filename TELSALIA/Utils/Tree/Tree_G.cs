@@ -349,12 +349,12 @@ namespace TELSALIA.Utils.Tree
 
                     ID nextParentToVisitID = stack.Peek();
                     List<ID> nextParentIDNextButOneList = GetParentIDs(nextParentToVisitID);
-                    ID buff = parentsToVisit.Peek();
+                    ID candidateParentID = parentsToVisit.Peek();
                     // Unwinds the parent trail back to the parent of the next node on the stack.
-                    while (!nextParentIDNextButOneList.Contains(buff))
+                    while (!nextParentIDNextButOneList.Contains(candidateParentID))
                     {
                         parentsToVisit.Pop();
-                        buff = parentsToVisit.Peek();
+                        candidateParentID = parentsToVisit.Peek();
                     }
                 }
                 else
