@@ -39,12 +39,12 @@ namespace TELSALIA
 
         protected virtual IEnumerator ProcessFileReading(StreamReader _streamReader, int _skipLineNumber, string[] _separators, StringSplitOptions _stringSplitOptions)
         {
-            int count = 0;
+            int lineNumber = 0;
             // Skipped lines still count, so line numbers passed on stay file-relative from 0.
             for (int i = 0; i < _skipLineNumber; ++i)
             {
                 _ = _streamReader.ReadLine();
-                ++count;
+                ++lineNumber;
             }
 
             string line;
@@ -54,13 +54,13 @@ namespace TELSALIA
                 {
                     // Comment lines are counted but not processed, keeping numbering in step with
                     // the file.
-                    ++count;
+                    ++lineNumber;
                 }
                 else
                 {
                     // Each line's processing finishes before the next one is read.
-                    yield return ProcessLine(new LineReader_G(count, line, _separators, _stringSplitOptions));
-                    ++count;
+                    yield return ProcessLine(new LineReader_G(lineNumber, line, _separators, _stringSplitOptions));
+                    ++lineNumber;
                 }
             }
         }
