@@ -14,9 +14,9 @@ namespace TELSALIA
         /// <summary>
         /// Converts LOADER_LAYER to Loader Layer
         /// </summary>
-        public static string ToCamelCase(this Enum _str)
+        public static string ToCamelCase(this Enum _value)
         {
-            return ToCamelCase(_str.ToString());
+            return ToCamelCase(_value.ToString());
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace TELSALIA
         /// </summary>
         public static string ToNormalCase(this string _str)
         {
-            string camelCase = string.Empty;
+            string normalCase = string.Empty;
             string[] values = _str.Split(new[] { ' ', '_' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < values.Length; i++)
             {
@@ -60,13 +60,13 @@ namespace TELSALIA
                     // layer".
                     word = char.ToUpperInvariant(word[0]) + word.Substring(1);
                 }
-                camelCase += word;
+                normalCase += word;
                 if (i != values.Length - 1)
                 {
-                    camelCase += " ";
+                    normalCase += " ";
                 }
             }
-            return camelCase;
+            return normalCase;
         }
 
         /// <summary>
