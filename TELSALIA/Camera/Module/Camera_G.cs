@@ -195,16 +195,14 @@ namespace TELSALIA.Camera.Module
 
         protected void UpdateCameraFromTarget()
         {
-            UnityEngine.Camera camera = m_camera;
-            camera.transform.position = m_target.position - m_target.forward * Distance;
-            camera.transform.rotation = m_target.rotation;
+            m_camera.transform.position = m_target.position - m_target.forward * Distance;
+            m_camera.transform.rotation = m_target.rotation;
         }
 
         protected void UpdateTargetFromCamera()
         {
-            UnityEngine.Camera camera = m_camera;
-            m_target.position = camera.transform.position + camera.transform.forward * Distance;
-            m_target.rotation = camera.transform.rotation;
+            m_target.position = m_camera.transform.position + m_camera.transform.forward * Distance;
+            m_target.rotation = m_camera.transform.rotation;
         }
 
         #region Move To

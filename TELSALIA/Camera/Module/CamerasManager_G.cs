@@ -104,20 +104,20 @@ namespace TELSALIA.Camera.Module
         void ICamerasService_G.ShowCamera(string _ID)
         {
             CurrentCameraID = _ID;
-            foreach (Camera_G cameraToShow in CameraMap.Values)
+            foreach (Camera_G registeredCamera in CameraMap.Values)
             {
-                if (cameraToShow.CameraID == _ID)
+                if (registeredCamera.CameraID == _ID)
                 {
-                    if (!cameraToShow.IsRunning)
+                    if (!registeredCamera.IsRunning)
                     {
-                        cameraToShow.ShowCamera();
+                        registeredCamera.ShowCamera();
                     }
                 }
                 else
                 {
-                    if (cameraToShow.IsRunning)
+                    if (registeredCamera.IsRunning)
                     {
-                        cameraToShow.HideCamera();
+                        registeredCamera.HideCamera();
                     }
                 }
             }

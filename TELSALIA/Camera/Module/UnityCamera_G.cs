@@ -234,10 +234,10 @@ namespace TELSALIA.Camera.Module
             // is then skipped.
             if(TranslationPlane.Raycast(ray, out distance))
             {
-                Vector3 vect = ray.GetPoint(distance) - StartTranslationPosition;
+                Vector3 dragOffset = ray.GetPoint(distance) - StartTranslationPosition;
                 // Moving opposite to the drag makes the scene follow the mouse. The start position
                 // becomes the new target position, so each frame adds to the last one.
-                Vector3 newTargetPosition = StartTargetPosition - vect * m_mouseTranslationSpeed;
+                Vector3 newTargetPosition = StartTargetPosition - dragOffset * m_mouseTranslationSpeed;
                 SetTargetPosition(newTargetPosition);
                 StartTargetPosition = newTargetPosition;
             }
@@ -273,8 +273,8 @@ namespace TELSALIA.Camera.Module
 
         private void SimpleRightMouseButtonProcess(Input.CombinationData_G _inputData)
         {
-            Vector3 temp = _inputData.MouseDeltaPosition;
-            SelfRotateCamera(-m_mouseRotationSpeed * temp.y, m_mouseRotationSpeed * temp.x);
+            Vector3 mouseDelta = _inputData.MouseDeltaPosition;
+            SelfRotateCamera(-m_mouseRotationSpeed * mouseDelta.y, m_mouseRotationSpeed * mouseDelta.x);
         }
 
         private bool CanShiftRightMouseButtonStart()
@@ -289,8 +289,8 @@ namespace TELSALIA.Camera.Module
 
         private void ShiftRightMouseButtonProcess(Input.CombinationData_G _inputData)
         {
-            Vector3 temp = _inputData.MouseDeltaPosition;
-            OrbitalRotateCamera(-m_mouseRotationSpeed * temp.y, m_mouseRotationSpeed * temp.x);
+            Vector3 mouseDelta = _inputData.MouseDeltaPosition;
+            OrbitalRotateCamera(-m_mouseRotationSpeed * mouseDelta.y, m_mouseRotationSpeed * mouseDelta.x);
         }
 
         private void LockMouseButton(Input.MouseInput_G _mouseButton)
