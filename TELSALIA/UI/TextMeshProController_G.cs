@@ -38,7 +38,7 @@ namespace TELSALIA.UI
             combinaisonsController.StartListening();
 
             bool saveCurrentText = false;
-            string currentText = GetEntry();
+            string startText = GetEntry();
             yield return new WaitUntil(() =>
             {
                 if (enterPressed == true)
@@ -71,7 +71,7 @@ namespace TELSALIA.UI
             }
             else
             {
-                yield return currentText;
+                yield return startText;
             }
         }
 

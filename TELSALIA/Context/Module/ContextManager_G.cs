@@ -85,11 +85,11 @@ namespace TELSALIA.Context.Module
             return HasModeInContexts(Contexts.LeafIDs, _modeID);
         }
 
-        public bool HasModeInContexts(HashSet<string> _contexts, string _modeID)
+        public bool HasModeInContexts(HashSet<string> _contextIDs, string _modeID)
         {
-            foreach (string context in _contexts)
+            foreach (string contextID in _contextIDs)
             {
-                if (HasModeInContext(context, _modeID))
+                if (HasModeInContext(contextID, _modeID))
                 {
                     return true;
                 }
