@@ -29,13 +29,11 @@ namespace Portal
         {
             get
             {
-                PortalDescription desc = new PortalDescription()
+                return new PortalDescription()
                 {
                     m_portalName = m_portal.m_portalName,
                     m_direction = m_portalDirection
                 };
-
-                return desc;
             }
         }
 
@@ -87,7 +85,7 @@ namespace Portal
             // Dictionary.Add throws if two faces share the same name and direction.
             Utils.PortalFaces.Add(PortalDescription, this);
 
-            Singleton_G<EventSystem_G<CaptureTextureChanged_Evt>>.Instance.RegisterListener(CameraOutputTextureChanged_Rcv);
+            Singleton_G<EventSystem_G<CaptureTextureChanged_Evt>>.Instance.RegisterListener(CaptureTextureChanged_Rcv);
             Singleton_G<EventSystem_G<OnTriggerEnter_Evt>>.Instance.RegisterListener(OnTriggerEnter_Rcv);
             Singleton_G<EventSystem_G<PlayerEnterTeleport_Evt>>.Instance.RegisterListener(PlayerEnterTeleport_Rcv);
             Singleton_G<EventSystem_G<PlayerExitTeleport_Evt>>.Instance.RegisterListener(PlayerExitTeleport_Rcv);
@@ -100,7 +98,7 @@ namespace Portal
             Singleton_G<EventSystem_G<PlayerEnterTeleport_Evt>>.Instance.UnregisterListener(PlayerEnterTeleport_Rcv, true);
             Singleton_G<EventSystem_G<PlayerExitTeleport_Evt>>.Instance.UnregisterListener(PlayerExitTeleport_Rcv, true);
             Singleton_G<EventSystem_G<OnTriggerEnter_Evt>>.Instance.UnregisterListener(OnTriggerEnter_Rcv, true);
-            Singleton_G<EventSystem_G<CaptureTextureChanged_Evt>>.Instance.UnregisterListener(CameraOutputTextureChanged_Rcv, true);
+            Singleton_G<EventSystem_G<CaptureTextureChanged_Evt>>.Instance.UnregisterListener(CaptureTextureChanged_Rcv, true);
 
             // Removes by rebuilding the same key, so m_portal and m_portalDirection must not
             // change after Awake.
@@ -114,10 +112,8 @@ namespace Portal
             // The player camera is expressed in this face's local space so the capture can place
             // its camera at the same offset from the target side.
             var playerCameraTransform = GetRelativePlayerCameraTransformFromPortalPreview();
-            Vector3 position = playerCameraTransform.position;
-            Vector3 dir = playerCameraTransform.direction;
 
-            m_portalCapture.UpdateTransform(m_targetPortalDescription, position, dir);
+            m_portalCapture.UpdateTransform(m_targetPortalDescription, playerCameraTransform.position, playerCameraTransform.direction);
         }
         #endregion
 
@@ -139,7 +135,7 @@ namespace Portal
         }
 
         #region Event
-        private void CameraOutputTextureChanged_Rcv(CaptureTextureChanged_Evt _data)
+        private void CaptureTextureChanged_Rcv(CaptureTextureChanged_Evt _data)
         {
             if (_data.PortalCapture != m_portalCapture)
             {
