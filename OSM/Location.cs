@@ -14,11 +14,11 @@ namespace OSM {
 		public Bounds GetBounds() {
 			// Latitude half-span is the longitude half-span scaled by the screen height/width
 			// ratio, so the area matches the screen shape; e.g. 0.1 at 1920x1080 gives 0.05625.
-			float xOffset = m_longitudeOffset * Screen.height / Screen.width;
+			float latitudeOffset = m_longitudeOffset * Screen.height / Screen.width;
 			
 			return new Bounds {
-				minLat = m_center.y - xOffset,
-				maxLat = m_center.y + xOffset,
+				minLat = m_center.y - latitudeOffset,
+				maxLat = m_center.y + latitudeOffset,
 				minLong = m_center.x - m_longitudeOffset,
 				maxLong = m_center.x + m_longitudeOffset
 			};

@@ -110,8 +110,8 @@ namespace OSM {
 			IsVisible = _data.From.Equals(NodeID) || _data.To.Equals(NodeID);
 		}
 
-		private void HideNoThroughNodes_Rcv( HideNoThroughNodes_Evt _obj ) {
-			IsVisible = _obj.NeighborMapping.ContainsKey(NodeID);
+		private void HideNoThroughNodes_Rcv( HideNoThroughNodes_Evt _data ) {
+			IsVisible = _data.NeighborMapping.ContainsKey(NodeID);
 		}
 		#endregion
 
