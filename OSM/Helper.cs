@@ -137,7 +137,7 @@ namespace OSM {
 
 				Debug.Log($"Nodes count: {insideNodes.Count} || Ways: {waysData.Count}");
 
-				HashSet<WayID> waysToSplit = new HashSet<WayID>();
+				HashSet<WayID> waysToRemove = new HashSet<WayID>();
 				List<WayData> allWaysData = new List<WayData>(waysData.Values);
 				// allWaysData is a snapshot, so halves added by SplitWays are not themselves
 				// revisited here.
@@ -145,19 +145,17 @@ namespace OSM {
 					WayData wayData = allWaysData[i];
 
 					if (innerNodes.TryGetValue(wayData.m_nodeIDs[0], out List<WayID> linkedWays)) {
-						var waysThatHaveBeenSplit = SplitWays(linkedWays, wayData.m_nodeIDs[0], innerNodes, waysData);
-						waysToSplit.UnionWith(waysThatHaveBeenSplit);
+						waysToRemove.UnionWith(SplitWays(linkedWays, wayData.m_nodeIDs[0], innerNodes, waysData));
 					}
 					if (innerNodes.TryGetValue(wayData.m_nodeIDs[wayData.m_nodeIDs.Count - 1], out linkedWays)) {
-						HashSet<WayID> waysThatHaveBeenSplit = SplitWays(linkedWays, wayData.m_nodeIDs[wayData.m_nodeIDs.Count - 1], innerNodes, waysData);
-						waysToSplit.UnionWith(waysThatHaveBeenSplit);
+						waysToRemove.UnionWith(SplitWays(linkedWays, wayData.m_nodeIDs[wayData.m_nodeIDs.Count - 1], innerNodes, waysData));
 					}
 				}
 
-				Debug.Log($"Split ways to remove: {waysToSplit.Count}");
+				Debug.Log($"Split ways to remove: {waysToRemove.Count}");
 				// Originals are removed only after the loop, because SplitWays still reads them
 				// from waysData.
-				foreach (var wayID in waysToSplit) {
+				foreach (var wayID in waysToRemove) {
 					waysData.Remove(wayID);
 				}
 
@@ -223,13 +221,11 @@ namespace OSM {
 			float lon = float.Parse(_reader.GetAttribute("lon"), CultureInfo.InvariantCulture);
 			float lat = float.Parse(_reader.GetAttribute("lat"), CultureInfo.InvariantCulture);
 
-			NodeData nodeData = new NodeData() {
+			return new NodeData() {
 				m_ID = nodeID,
 				m_longitude = lon,
 				m_latitude = lat
 			};
-
-			return nodeData;
 		}
 
 		/// <summary>
@@ -312,8 +308,8 @@ namespace OSM {
 			_waysToShorten = new List<WayID>(_waysToShorten);
 
 			for (int i = 0; i < _waysToShorten.Count; ++i) {
-				WayID idToShoten = _waysToShorten[i];
-				WayData wayToShorten = _waysData[idToShoten];
+				WayID idToShorten = _waysToShorten[i];
+				WayData wayToShorten = _waysData[idToShorten];
 
 				int splitIndex = wayToShorten.m_nodeIDs.FindIndex(_x => _x.Equals(_interNodeID));
 
@@ -362,7 +358,7 @@ namespace OSM {
 				// Add throws if a half with the same name already exists.
 				_waysData.Add(way1.m_ID, way1);
 				_waysData.Add(way2.m_ID, way2);
-				idsToRemove.Add(idToShoten);
+				idsToRemove.Add(idToShorten);
 			}
 
 			return idsToRemove;
