@@ -20,5 +20,5 @@ public class AutoRotate : MonoBehaviour
         }
     }
 
-    #endregion.
+    #endregion
 }

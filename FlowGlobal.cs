@@ -178,5 +178,5 @@ public class FlowGlobal : MonoBehaviour
         VisitedProjects.Add(_project);
     }
 
-    #endregion. 
+    #endregion
 }

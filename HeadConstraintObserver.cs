@@ -21,5 +21,5 @@ internal sealed class HeadConstraintObserver : MonoBehaviour
     }
 
 
-    #endregion.
+    #endregion
 }

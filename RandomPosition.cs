@@ -32,5 +32,5 @@ internal sealed class RandomPosition : MonoBehaviour
         transform.position = position + new Vector3(Mathf.Cos(Time.time * frequencyX) * radiusX, 0, Mathf.Sin(Time.time * frequencyZ) * radiusZ);
     }
 
-    #endregion.
+    #endregion
 }
