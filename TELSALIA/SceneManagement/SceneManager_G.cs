@@ -91,7 +91,7 @@ namespace TELSALIA.SceneManagement
                 {
                     scenesToUnload.Add(scene);
                 }
-            };
+            }
 
             foreach (Scene sceneToUnload in scenesToUnload)
             {

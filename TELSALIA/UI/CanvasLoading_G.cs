@@ -81,7 +81,7 @@ namespace TELSALIA.UI
             // Overwrites any value set through SetDotNumber; callers here pass 3.
             m_dotNumber = _dotNumber;
             // The canvas is enabled first, so the show animation plays on a visible canvas.
-            EventSystem_G.FireEvent(new ShowCanvas_Evt(CanvasName)); ;
+            EventSystem_G.FireEvent(new ShowCanvas_Evt(CanvasName));
             m_loadingText.text = _text;
             LoadingAnimationCoroutine.StartCoroutine();
 
@@ -106,7 +106,7 @@ namespace TELSALIA.UI
 
             m_loadingText.text = string.Empty;
             // The canvas is disabled only once the hide animation has finished.
-            EventSystem_G.FireEvent(new HideCanvas_Evt(CanvasName)); ;
+            EventSystem_G.FireEvent(new HideCanvas_Evt(CanvasName));
         }
         #endregion Commands
 
