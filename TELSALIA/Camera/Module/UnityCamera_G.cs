@@ -48,6 +48,8 @@ namespace TELSALIA.Camera.Module
         /// </summary>
         private Input.MouseInput_G CurrentLockMouseButton { get; set; }
 
+        private static readonly KeyCode[] SHIFT_KEYS = { KeyCode.LeftShift, KeyCode.RightShift };
+
         private int ShiftCounter { get; set; }
         private bool HasShift
         {
@@ -85,16 +87,14 @@ namespace TELSALIA.Camera.Module
 
             // Either shift plus right button orbits around the target, while the plain right button
             // rotates the camera in place; HasShift picks between them.
-            List<Enum> combinedRightMouseButton = new List<Enum>() { KeyCode.LeftShift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
-            
-            InputStateController.RegisterOnStart(combinedRightMouseButton, CanShiftRightMouseButtonStart, LockRightMouseButton);
-            InputStateController.RegisterOnProcess(combinedRightMouseButton, CanShiftRightMouseButtonProcess, ShiftRightMouseButtonProcess, new HashSet<Enum>() { Input.MouseInput_G.MOUSE_DELTA_POSITION });
-            InputStateController.RegisterOnEnd(combinedRightMouseButton, UnlockRightMouseButton);
-
-            List<Enum> combinedRightShiftMouseButton = new List<Enum>() { KeyCode.RightShift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
-            InputStateController.RegisterOnStart(combinedRightShiftMouseButton, CanShiftRightMouseButtonStart, LockRightMouseButton);
-            InputStateController.RegisterOnProcess(combinedRightShiftMouseButton, CanShiftRightMouseButtonProcess, ShiftRightMouseButtonProcess, new HashSet<Enum>() { Input.MouseInput_G.MOUSE_DELTA_POSITION });
-            InputStateController.RegisterOnEnd(combinedRightShiftMouseButton, UnlockRightMouseButton);
+            foreach (KeyCode shift in SHIFT_KEYS)
+            {
+                List<Enum> combinedRightMouseButton = new List<Enum>() { shift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
+                
+                InputStateController.RegisterOnStart(combinedRightMouseButton, CanShiftRightMouseButtonStart, LockRightMouseButton);
+                InputStateController.RegisterOnProcess(combinedRightMouseButton, CanShiftRightMouseButtonProcess, ShiftRightMouseButtonProcess, new HashSet<Enum>() { Input.MouseInput_G.MOUSE_DELTA_POSITION });
+                InputStateController.RegisterOnEnd(combinedRightMouseButton, UnlockRightMouseButton);
+            }
 
             // Here the action is passed before the condition, unlike the other registrations.
             InputStateController.RegisterOnProcess(Input.MouseInput_G.MOUSE_WHEEL, UpdateWheelScroll, CanUpdateWheelScroll);
@@ -126,15 +126,13 @@ namespace TELSALIA.Camera.Module
             InputStateController.UnregisterOnProcess(Input.MouseInput_G.MOUSE_BUTTON_RIGHT, SimpleRightMouseButtonProcess);
             InputStateController.UnregisterOnEnd(Input.MouseInput_G.MOUSE_BUTTON_RIGHT, UnlockRightMouseButton);
 
-            List<Enum> combinedRightMouseButton = new List<Enum>() { KeyCode.LeftShift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
-            InputStateController.UnregisterOnStart(combinedRightMouseButton, LockRightMouseButton);
-            InputStateController.UnregisterOnProcess(combinedRightMouseButton, ShiftRightMouseButtonProcess);
-            InputStateController.UnregisterOnEnd(combinedRightMouseButton, UnlockRightMouseButton);
-
-            List<Enum> combinedRightShiftMouseButton = new List<Enum>() { KeyCode.RightShift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
-            InputStateController.UnregisterOnStart(combinedRightShiftMouseButton, LockRightMouseButton);
-            InputStateController.UnregisterOnProcess(combinedRightShiftMouseButton, ShiftRightMouseButtonProcess);
-            InputStateController.UnregisterOnEnd(combinedRightShiftMouseButton, UnlockRightMouseButton);
+            foreach (KeyCode shift in SHIFT_KEYS)
+            {
+                List<Enum> combinedRightMouseButton = new List<Enum>() { shift, Input.MouseInput_G.MOUSE_BUTTON_RIGHT };
+                InputStateController.UnregisterOnStart(combinedRightMouseButton, LockRightMouseButton);
+                InputStateController.UnregisterOnProcess(combinedRightMouseButton, ShiftRightMouseButtonProcess);
+                InputStateController.UnregisterOnEnd(combinedRightMouseButton, UnlockRightMouseButton);
+            }
         }
 
         protected override void StartCamera()
